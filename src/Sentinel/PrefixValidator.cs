@@ -1,0 +1,63 @@
+using System;
+using FenriFen.Barcode;
+using Barcode.Gs1Encoding;
+using BearerBars;
+using Codewords;
+
+namespace Sentinel
+{
+	/// <summary>
+	/// Accepts only a sequence of exactly nine values, one 0x2a0001 function character and two
+	/// trailing values, and prefixes it with three fixed values.
+	/// </summary>
+	internal class PrefixValidator : CodewordEncoder
+	{
+		public PrefixValidator()
+		{
+			this.ek = 16;
+			this.ew = true;
+		}
+
+		public sealed override int[] validate(int[] srcValSeq)
+		{
+			// Function characters with code 0x2a0001 are first run through the GS1 filter, so the
+			// length check below sees the filtered sequence.
+			srcValSeq = Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, 0x2a0001);
+
+			int[] funcCharSeq = null;
+
+			// A 12-value input with the separator at index 9 passes, and any other shape makes the
+			// method return null.
+			if (srcValSeq.Length == leadingLength + 1 + trailingLength && srcValSeq[leadingLength] == 0x2a0001)
+			{
+				funcCharSeq = new int[leadingLength + 1 + trailingLength];
+				Array.Copy(srcValSeq, 0, funcCharSeq, 0, funcCharSeq.Length);
+			}
+
+			int[] appIden9999 = null;
+
+			if (funcCharSeq != null)
+			{
+				// Example: 12 accepted values produce a 15-value result, with the three fixed
+				// values at indexes 0 to 2.
+				appIden9999 = new int[funcCharSeq.Length + 3];
+
+				appIden9999[0] = 57;
+				appIden9999[1] = 55;
+				appIden9999[2] = 55;
+
+				Array.Copy(funcCharSeq, 0, appIden9999, 3, funcCharSeq.Length);
+			}
+
+			return appIden9999;
+		}
+
+		public BarElement[] translate(int[] codewordSeq, int index)
+		{
+			return gg(StringCodec.convertToString(codewordSeq));
+		}
+
+		private static int leadingLength = 9;
+		private static int trailingLength = 2;
+	}
+}

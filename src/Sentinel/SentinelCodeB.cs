@@ -1,0 +1,45 @@
+using System;
+ 
+namespace Sentinel
+{    
+    using Codewords;
+    using BearerBars;
+
+    /// <summary>
+    /// Same as SentinelCodeA but uses marker 0x2A0002 at index 11 and a total length of 17.
+    /// </summary>
+    class SentinelCodeB : LengthSymbologyBase
+    {
+        private static int FUNCTION_CHAR_LEN_BEFORE_CHECKSUM = 11;
+        private static int FUNCTION_CHAR_LEN = FUNCTION_CHAR_LEN_BEFORE_CHECKSUM + 1 + 5;
+
+        public SentinelCodeB()
+        {
+            MIN_SYMBOL_STRING_LENGTH = 42;
+            ALLOW_FUNCTION_CHARACTER = true;
+        }
+
+        /// <summary>
+        /// Returns null unless the filtered sequence is exactly 17 values long with 0x2A0002 at
+        /// index 11.
+        /// </summary>
+        public sealed override int[] validate(int[] srcValSeq)
+        {
+            srcValSeq = Barcode.Gs1Encoding.Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, 0x2A0002);
+
+            int[] destValSeq = null;
+            if (srcValSeq.Length == (FUNCTION_CHAR_LEN) && srcValSeq[FUNCTION_CHAR_LEN_BEFORE_CHECKSUM] == 0x2A0002)
+            {
+                destValSeq = new int[FUNCTION_CHAR_LEN];
+                Array.Copy(srcValSeq, 0, destValSeq, 0, destValSeq.Length);
+            }
+
+            return destValSeq;
+        }
+
+        public BarElement[] translate(int[] codewordSeq, int index)
+        {
+            return translateEANUPC(StringCodec.convertToString(codewordSeq));
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+ 
+namespace Sentinel
+{    
+    using Codewords;
+    using BearerBars;
+
+    /// <summary>
+    /// Same scheme with marker 0x2A0002 at index 12 and a total length of 18.
+    /// </summary>
+    class SentinelCodeC : ShortSymbologyBase
+    {
+        private static int FUNCTION_CHAR_LEN_BEFORE_CHECKSUM = 12;
+        private static int FUNCTION_CHAR_LEN = FUNCTION_CHAR_LEN_BEFORE_CHECKSUM + 1 + 5;
+
+        public SentinelCodeC()
+        {
+            MIN_SYMBOL_STRING_LENGTH = 12;
+            ALLOW_FUNCTION_CHARACTER = true;
+        }
+
+        /// <summary>
+        /// Returns null unless the filtered sequence is exactly 18 values long with the marker at
+        /// index 12.
+        /// </summary>
+        public sealed override int[] validate(int[] srcValSeq)
+        {
+            srcValSeq = Barcode.Gs1Encoding.Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, 0x2A0002);
+
+            int[] destValSeq = null;
+            if (srcValSeq.Length == (FUNCTION_CHAR_LEN) && srcValSeq[FUNCTION_CHAR_LEN_BEFORE_CHECKSUM] == 0x2A0002)
+            {
+                destValSeq = new int[FUNCTION_CHAR_LEN];
+                Array.Copy(srcValSeq, 0, destValSeq, 0, destValSeq.Length);
+            }
+
+            return destValSeq;
+        }
+
+        public BarElement[] translate(int[] codewordSeq, int index)
+        {
+            return translateEANUPC(StringCodec.convertToString(codewordSeq));
+        }
+    }
+}
