@@ -16,14 +16,14 @@ namespace Numeric13Coding {
         private bool compositeSymbolFlag;
 
         public Numeric13Symbol() {
-            ek = 51;
-            es = false;
-            fa = aa.StackedBase.eh;
-            fb = aa.StackedBase.ei;
-            fc = aa.StackedBase.eh;
-            fd = aa.StackedBase.ei;
-            fe = 0;
-            ff = 0;
+            MIN_SYMBOL_STRING_LENGTH = 51;
+            MOD_10_CHECK = false;
+            MAX_MSG_LENGTH_OF_CHARSET_A = aa.StackedBase.CHARSET_LENGTH_NONE;
+            MAX_MSG_LENGTH_OF_CHARSET_B = aa.StackedBase.CHARSET_LENGTH_ANY;
+            MAX_MSG_LENGTH_OF_CHARSET_C = aa.StackedBase.CHARSET_LENGTH_NONE;
+            MAX_MSG_LENGTH_OF_CHARSET_D = aa.StackedBase.CHARSET_LENGTH_ANY;
+            MIN_MSG_LENGTH_OF_CHARSET_A = 0;
+            MIN_MSG_LENGTH_OF_CHARSET_B = 0;
             compositeSymbolFlag = false;
         }
 
@@ -107,11 +107,11 @@ namespace Numeric13Coding {
         public override global::BearerBars.TextPlacement[] convertToHRI(int[] msgSeqVal, bool hasChecksum) {
             global::BearerBars.TextPlacement[] hriStruc = new global::BearerBars.TextPlacement[1];
             hriStruc[0] = new global::BearerBars.TextPlacement();
-            if (hasChecksum && ex) {
+            if (hasChecksum && DEFAULT_SHOW_CHECKSUM) {
                 msgSeqVal = appendCheckSum(msgSeqVal);
             }
             hriStruc[0].textStr = global::Codewords.StringCodec.convertToString(msgSeqVal);
-            hriStruc[0].distanceY = ey;
+            hriStruc[0].distanceY = DEFAULT_TEXT_MARGIN;
             return hriStruc;
         }
 

@@ -10,12 +10,12 @@ namespace Sentinel
 	/// Accepts only a sequence of exactly nine values, one 0x2a0001 function character and two
 	/// trailing values, and prefixes it with three fixed values.
 	/// </summary>
-	internal class PrefixValidator : CodewordEncoder
+	internal class PrefixValidator : LengthSymbologyBase
 	{
 		public PrefixValidator()
 		{
-			this.ek = 16;
-			this.ew = true;
+			this.MIN_SYMBOL_STRING_LENGTH = 16;
+			this.ALLOW_FUNCTION_CHARACTER = true;
 		}
 
 		public sealed override int[] validate(int[] srcValSeq)
@@ -52,9 +52,9 @@ namespace Sentinel
 			return appIden9999;
 		}
 
-		public BarElement[] translate(int[] codewordSeq, int index)
+		public override BarElement[] translate(int[] codewordSeq, int index)
 		{
-			return gg(StringCodec.convertToString(codewordSeq));
+			return translateEANUPC(StringCodec.convertToString(codewordSeq));
 		}
 
 		private static int leadingLength = 9;

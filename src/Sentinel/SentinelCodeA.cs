@@ -8,7 +8,7 @@ namespace Sentinel
 	/// <summary>
 	/// Accepts only a fixed-length message carrying the 0x2A0001 function character at index 7.
 	/// </summary>
-	class SentinelCodeA : SymbologyBase
+	class SentinelCodeA : LengthSymbologyBase
 	{
         private static int FUNCTION_CHARACTER_LENGTH_BEFORE_CHECKSUM = 7;
         private static int FUNCTION_CHARACTER_LENGTH = FUNCTION_CHARACTER_LENGTH_BEFORE_CHECKSUM + 1 + 2;
@@ -41,9 +41,9 @@ namespace Sentinel
         /// The codewords are converted to a string first, so values of 0x7F and above are lost
         /// before translation.
         /// </summary>
-        public BarElement[] translate(int[] codewordSeq, int index)
+        public override BarElement[] translate(int[] codewordSeq, int index)
 		{      
-			return translateUPC(StringCodec.convertToString(codewordSeq));
+			return translateEANUPC(StringCodec.convertToString(codewordSeq));
 		}	
 	}
 }

@@ -37,7 +37,7 @@ namespace Sentinel
             return destValSeq;
         }
 
-        public BarElement[] translate(int[] codewordSeq, int index)
+        public override BarElement[] translate(int[] codewordSeq, int index)
         {
             return translateEANUPC(StringCodec.convertToString(codewordSeq));
         }

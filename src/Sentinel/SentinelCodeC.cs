@@ -8,7 +8,7 @@ namespace Sentinel
     /// <summary>
     /// Same scheme with marker 0x2A0002 at index 12 and a total length of 18.
     /// </summary>
-    class SentinelCodeC : ShortSymbologyBase
+    class SentinelCodeC : LengthSymbologyBase
     {
         private static int FUNCTION_CHAR_LEN_BEFORE_CHECKSUM = 12;
         private static int FUNCTION_CHAR_LEN = FUNCTION_CHAR_LEN_BEFORE_CHECKSUM + 1 + 5;
@@ -37,7 +37,7 @@ namespace Sentinel
             return destValSeq;
         }
 
-        public BarElement[] translate(int[] codewordSeq, int index)
+        public override BarElement[] translate(int[] codewordSeq, int index)
         {
             return translateEANUPC(StringCodec.convertToString(codewordSeq));
         }

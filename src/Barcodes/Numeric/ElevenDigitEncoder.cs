@@ -13,10 +13,11 @@ namespace Barcodes.Numeric
         public ElevenDigitEncoder()
         {
             // The base constructor has already run; only these fields differ from the base values.
-            ek = 20;
+            MIN_SYMBOL_STRING_LENGTH = 20;
             em = 3f;
+            MANDATORY_CHECKSUM = true;
 
-            fa = aa.StackedBase.ej;
+            MAX_MSG_LENGTH_OF_CHARSET_A = aa.StackedBase.ej;
         }
 
         /// <summary>
@@ -80,7 +81,7 @@ namespace Barcodes.Numeric
             hriStr[0].textStr = hriStr[0].textStr + checksumAddStr.Substring(8, 3) + " ";
             hriStr[0].textStr += checksumAddStr.Substring(11, 1);
 
-            hriStr[0].distanceY = ey;
+            hriStr[0].distanceY = DEFAULT_TEXT_MARGIN;
 
             return hriStr;
         }

@@ -44,13 +44,14 @@ namespace Barcodes.Numeric
         {
             // The values come from StackedBase members whose meaning is defined there; derived
             // encoders overwrite some of them after this constructor runs.
-            ek = 19;
-            fa = aa.StackedBase.ei;
-            fb = aa.StackedBase.ei;
-            fc = aa.StackedBase.ei;
-            fd = aa.StackedBase.ei;
-            fe = 2;
-            ff = 0;
+            MIN_SYMBOL_STRING_LENGTH = 19;
+            MAX_MSG_LENGTH_OF_CHARSET_A = aa.StackedBase.CHARSET_LENGTH_ANY;
+            MAX_MSG_LENGTH_OF_CHARSET_B = aa.StackedBase.CHARSET_LENGTH_ANY;
+            MAX_MSG_LENGTH_OF_CHARSET_C = aa.StackedBase.CHARSET_LENGTH_ANY;
+            MAX_MSG_LENGTH_OF_CHARSET_D = aa.StackedBase.CHARSET_LENGTH_ANY;
+            MIN_MSG_LENGTH_OF_CHARSET_A = 2;
+            MIN_MSG_LENGTH_OF_CHARSET_B = 0;
+            TWO_WIDTH_ELEMENTS = true;
         }
 
         /**
@@ -278,7 +279,7 @@ namespace Barcodes.Numeric
 
             // The check digit is shown only when the caller asks for it and the ex flag is also
             // set.
-            if (hasChecksum && ex)
+            if (hasChecksum && DEFAULT_SHOW_CHECKSUM)
             {
                 temp = appendCheckSum(msgSeqVal);
             }
@@ -290,7 +291,7 @@ namespace Barcodes.Numeric
 
             text[0] = new BearerBars.TextPlacement();
             text[0].textStr = Codewords.StringCodec.convertToString(temp);
-            text[0].distanceY = ey;
+            text[0].distanceY = DEFAULT_TEXT_MARGIN;
 
             return text;
         }

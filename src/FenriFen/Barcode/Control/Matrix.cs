@@ -114,7 +114,7 @@ namespace FenriFen.Barcode.Control
             // well.
             writer.setType(GetSymbologyType(barcodeType));
             writer.setData(validData);
-            writer.setUOM(BarcodeUtils.aes(uom));
+            writer.setUOM(BarcodeUtils.convertToInt(uom));
             writer.setAutoResizing(autoResize);
             writer.setBackgroundColor(backColor);
             writer.setBarAlignment((int)barAlignment);
@@ -164,7 +164,7 @@ namespace FenriFen.Barcode.Control
             writer.setProcessTilde(processTilde);
             writer.setResolution(resolution);
             writer.setRightMargin(rightMargin);
-            writer.setRotate(BarcodeUtils.aes(rotate));
+            writer.setRotate(BarcodeUtils.convertToInt(rotate));
             writer.setRowCount(rowCount);
             writer.setStructuredAppend(structuredAppend);
             writer.setSymbolCount(symbolCount);
@@ -172,9 +172,9 @@ namespace FenriFen.Barcode.Control
             writer.setTopMargin(topMargin);
             writer.setTruncated(truncated);
             writer.setBarWidth(widthX);
-            // Bar height is derived from the module width. Defaults: 2.0 * 0.333333 ≈ 0.667 in the
-            // current unit.
-            writer.setBarHeight(widthX*wToHRatio);
+            // Bar height is derived from the module width and the width-to-height ratio. Defaults:
+            // 2.0 / 0.333333 = 6, rows three modules tall.
+            writer.setBarHeight(widthX/wToHRatio);
 
             // The writer's error behaviour is fixed here; the mode and message cannot be
             // configured from this control.
@@ -331,7 +331,7 @@ namespace FenriFen.Barcode.Control
         /// </summary>
         public float WtoH_Ratio
         {
-            // Ratio multiplied by Width_X gives the bar height sent to the writer.
+            // Width_X divided by this ratio gives the bar height sent to the writer.
             get { return wToHRatio; }
             set { wToHRatio = value; }
         }
@@ -384,7 +384,14 @@ namespace FenriFen.Barcode.Control
         public UnitOfMeasure UOM
         {
             get { return uom; }
-            set { uom = value; }
+            set
+            {
+                if (uom != value)
+                {
+                    ConvertUnits(uom, value);
+                }
+                uom = value;
+            }
         }
 
         public bool Truncated

@@ -1,0 +1,71 @@
+using System.Drawing;
+using FenriFen.Barcode.Control;
+using Xunit;
+using ZXing;
+
+namespace FenriFen.Barcode.Tests
+{
+    public class LinearTests
+    {
+        private static Linear I25(string data)
+        {
+            return new Linear { BarcodeType = LinearBarcode.Interleaved2of5, Valid_Data = data, Left_Margin = 10, Right_Margin = 10 };
+        }
+
+        [Fact]
+        public void Interleaved2of5ReadsBackWithItsCheckDigit()
+        {
+            Assert.Equal("1234567890", Read.Text(I25("1234567890").draw(), BarcodeFormat.ITF));
+            Linear checksum = I25("1234567890");
+            checksum.Add_Checksum = true;
+            Assert.Equal("012345678905", Read.Text(checksum.draw(), BarcodeFormat.ITF));
+        }
+
+        [Fact]
+        public void RotationTurnsTheImage()
+        {
+            Linear linear = I25("1234567890");
+            linear.Rotate = Rotate.Rotate90;
+            Bitmap image = linear.draw();
+            Assert.True(image.Height > image.Width);
+            image.RotateFlip(RotateFlipType.Rotate270FlipNone);
+            Assert.Equal("1234567890", Read.Text(image, BarcodeFormat.ITF));
+        }
+
+        [Fact]
+        public void UnitsTurnIntoPixelsAtTheResolution()
+        {
+            Linear linear = I25("12");
+            linear.Display_Text = false;
+            linear.Resolution = 254;
+            linear.UOM = UnitOfMeasure.CM;
+            linear.Width_X = 0.05f;
+            Bitmap image = linear.draw();
+            // Start 1111, the pair 1 and 2 as 2112111122 (wide = 2 narrow), stop 211: 5 pixels a module.
+            Assert.Equal("11112112111122211", Read.Runs(image, image.Height / 2, 5));
+        }
+
+        [Fact]
+        public void InvalidDataFailsWithTheSettingError()
+        {
+            Linear linear = I25("12A4");
+            Assert.Equal("Barcode Setting Error", Assert.ThrowsAny<System.Exception>(() => linear.draw()).Message);
+            Assert.Null(linear.drawToBytes());
+            Assert.NotNull(I25("1234").drawToBytes());
+        }
+
+        [Fact]
+        public void IdentcodeDrawsItsCheckDigit()
+        {
+            BarcodeDefinitions.BarcodeWriter writer = new BarcodeDefinitions.BarcodeWriter();
+            writer.setType(20);
+            writer.setData("12345678901");
+            writer.setN(3);
+            Bitmap image = writer.renderBarcode();
+            // zint -b 22 -d 12345678901 --dump, wide elements 3 modules.
+            Assert.Equal(ZintIdentcode, Read.Runs(image, image.Height / 2, 1));
+        }
+
+        private const string ZintIdentcode = "1111311311113331311311133113331111131111333111311333113113131131311";
+    }
+}
