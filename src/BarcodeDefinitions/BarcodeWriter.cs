@@ -157,8 +157,6 @@ namespace BarcodeDefinitions
 				}
 				throw;
 			}
-			generatedWidth = image.Width;
-			generatedHeight = image.Height;
 			return image;
 		}
 
@@ -448,6 +446,9 @@ namespace BarcodeDefinitions
 						}
 					}
 				}
+				// The size reported is the symbol's before rotation; the controls swap it at 90 and 270.
+				generatedWidth = image.Width;
+				generatedHeight = image.Height;
 				image.RotateFlip(rotate == BarcodeConstants.ANGLE_90 ? RotateFlipType.Rotate90FlipNone
 					: rotate == BarcodeConstants.ANGLE_180 ? RotateFlipType.Rotate180FlipNone
 					: rotate == BarcodeConstants.ANGLE_270 ? RotateFlipType.Rotate270FlipNone : RotateFlipType.RotateNoneFlipNone);
