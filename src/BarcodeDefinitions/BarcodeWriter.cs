@@ -20,6 +20,24 @@ namespace BarcodeDefinitions
 		{
 			{ BarcodeConstants.INTERLEAVED25, () => new Barcodes.Numeric.WeightedDigitEncoder() },
 			{ BarcodeConstants.IDENTCODE, () => new Barcodes.Numeric.ElevenDigitEncoder() },
+			{ BarcodeConstants.EAN8, () => new Sentinel.SentinelCode(BarcodeConstants.EAN8, 7, 0, "") },
+			{ BarcodeConstants.EAN8_2, () => new Sentinel.SentinelCodeA() },
+			{ BarcodeConstants.EAN8_5, () => new Sentinel.SentinelCode(BarcodeConstants.EAN8_5, 7, 5, "") },
+			{ BarcodeConstants.EAN13, () => new Sentinel.SentinelCode(BarcodeConstants.EAN13, 12, 0, "") },
+			{ BarcodeConstants.EAN13_2, () => new Sentinel.SentinelCode(BarcodeConstants.EAN13_2, 12, 2, "") },
+			{ BarcodeConstants.EAN13_5, () => new Sentinel.SentinelCodeC() },
+			{ BarcodeConstants.UPCA, () => new Sentinel.SentinelCode(BarcodeConstants.UPCA, 11, 0, "") },
+			{ BarcodeConstants.UPCA_2, () => new Sentinel.SentinelCode(BarcodeConstants.UPCA_2, 11, 2, "") },
+			{ BarcodeConstants.UPCA_5, () => new Sentinel.SentinelCodeB() },
+			{ BarcodeConstants.UPCE, () => new Sentinel.SentinelCode(BarcodeConstants.UPCE, 7, 0, "") },
+			{ BarcodeConstants.UPCE_2, () => new Sentinel.SentinelCode(BarcodeConstants.UPCE_2, 7, 2, "") },
+			{ BarcodeConstants.UPCE_5, () => new Sentinel.SentinelCode(BarcodeConstants.UPCE_5, 7, 5, "") },
+			{ BarcodeConstants.ISBN, () => new Sentinel.SentinelCode(BarcodeConstants.ISBN, 9, 0, "978") },
+			{ BarcodeConstants.ISBN_2, () => new Sentinel.SentinelCode(BarcodeConstants.ISBN_2, 9, 2, "978") },
+			{ BarcodeConstants.ISBN_5, () => new Sentinel.SentinelCode(BarcodeConstants.ISBN_5, 9, 5, "978") },
+			{ BarcodeConstants.ISSN, () => new Sentinel.SentinelCode(BarcodeConstants.ISSN, 9, 0, "977") },
+			{ BarcodeConstants.ISSN_2, () => new Sentinel.PrefixValidator() },
+			{ BarcodeConstants.ISSN_5, () => new Sentinel.SentinelCode(BarcodeConstants.ISSN_5, 9, 5, "977") },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
