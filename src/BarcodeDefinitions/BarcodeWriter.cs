@@ -20,6 +20,10 @@ namespace BarcodeDefinitions
 		{
 			{ BarcodeConstants.INTERLEAVED25, () => new Barcodes.Numeric.WeightedDigitEncoder() },
 			{ BarcodeConstants.IDENTCODE, () => new Barcodes.Numeric.ElevenDigitEncoder() },
+			{ BarcodeConstants.POSTNET, () => new Barcodes.Postal.PostnetEncoder(BarcodeConstants.POSTNET) },
+			{ BarcodeConstants.PLANET, () => new Barcodes.Postal.PostnetEncoder(BarcodeConstants.PLANET) },
+			{ BarcodeConstants.RM4SCC, () => new Barcodes.Postal.RoyalMailEncoder() },
+			{ BarcodeConstants.ONECODE, () => new Barcodes.Postal.IntelligentMailEncoder() },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
