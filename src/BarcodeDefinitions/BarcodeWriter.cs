@@ -38,6 +38,10 @@ namespace BarcodeDefinitions
 			{ BarcodeConstants.ISSN, () => new Sentinel.SentinelCode(BarcodeConstants.ISSN, 9, 0, "977") },
 			{ BarcodeConstants.ISSN_2, () => new Sentinel.PrefixValidator() },
 			{ BarcodeConstants.ISSN_5, () => new Sentinel.SentinelCode(BarcodeConstants.ISSN_5, 9, 5, "977") },
+			{ BarcodeConstants.POSTNET, () => new Barcodes.Postal.PostnetEncoder(BarcodeConstants.POSTNET) },
+			{ BarcodeConstants.PLANET, () => new Barcodes.Postal.PostnetEncoder(BarcodeConstants.PLANET) },
+			{ BarcodeConstants.RM4SCC, () => new Barcodes.Postal.RoyalMailEncoder() },
+			{ BarcodeConstants.ONECODE, () => new Barcodes.Postal.IntelligentMailEncoder() },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
