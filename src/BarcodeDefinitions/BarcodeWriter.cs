@@ -20,6 +20,18 @@ namespace BarcodeDefinitions
 		{
 			{ BarcodeConstants.INTERLEAVED25, () => new Barcodes.Numeric.WeightedDigitEncoder() },
 			{ BarcodeConstants.IDENTCODE, () => new Barcodes.Numeric.ElevenDigitEncoder() },
+			{ BarcodeConstants.CODABAR, () => new Barcodes.Linear.CodabarEncoder() },
+			{ BarcodeConstants.CODE11, () => new Barcodes.Linear.Code11Encoder() },
+			{ BarcodeConstants.CODE2OF5, () => new Barcodes.Numeric.Code25Encoder() },
+			{ BarcodeConstants.CODE39, () => new Barcodes.Linear.Code39Encoder() },
+			{ BarcodeConstants.CODE39EX, () => new Barcodes.Linear.Code39ExtendedEncoder() },
+			{ BarcodeConstants.CODE93, () => new Barcodes.Linear.Code93Encoder() },
+			{ BarcodeConstants.ITF14, () => new Barcodes.Numeric.Itf14Encoder() },
+			{ BarcodeConstants.MSI, () => new Barcodes.Linear.MsiEncoder(BarcodeConstants.MSI) },
+			{ BarcodeConstants.MSI10, () => new Barcodes.Linear.MsiEncoder(BarcodeConstants.MSI10) },
+			{ BarcodeConstants.MSI11, () => new Barcodes.Linear.MsiEncoder(BarcodeConstants.MSI11) },
+			{ BarcodeConstants.MSI1010, () => new Barcodes.Linear.MsiEncoder(BarcodeConstants.MSI1010) },
+			{ BarcodeConstants.MSI1110, () => new Barcodes.Linear.MsiEncoder(BarcodeConstants.MSI1110) },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
@@ -339,8 +351,9 @@ namespace BarcodeDefinitions
 				quiet *= fit;
 				width *= fit;
 			}
-			float bearerV = bearerBar > 0 ? bearerBarVert * x : 0;
-			float bearerH = bearerBar > 0 ? bearerBarHori * x : 0;
+			BearerBar bearer = bearerFrame(x);
+			float bearerV = bearer.leftWidth;
+			float bearerH = bearer.topWidth;
 
 			float barsHeight = 0;
 			if (symbol.matrix)
@@ -453,6 +466,20 @@ namespace BarcodeDefinitions
 					: rotate == BarcodeConstants.ANGLE_270 ? RotateFlipType.Rotate270FlipNone : RotateFlipType.RotateNoneFlipNone);
 				return image;
 			}
+		}
+
+		/// <summary>The bearer bars in pixels: BearerBar_Vert modules left and right, BearerBar_Hori above and below; none when off.</summary>
+		private BearerBar bearerFrame(float x)
+		{
+			BearerBar bearer = new BearerBar();
+			if (bearerBar > 0)
+			{
+				bearer.leftWidth = bearer.rightWidth = (int)Math.Round(bearerBarVert);
+				bearer.topWidth = bearer.bottomWidth = (int)Math.Round(bearerBarHori);
+				int module = Math.Max(1, (int)Math.Round(x));
+				bearer.expand(module, module);
+			}
+			return bearer;
 		}
 
 		/// <summary>

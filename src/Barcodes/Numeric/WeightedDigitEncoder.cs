@@ -24,7 +24,7 @@ namespace Barcodes.Numeric
         /// </summary>
         private static int[] StopPattern = { WideWidth, NarrowWidth, NarrowWidth };
         /** Element widths of each digit */
-        private static int[][] DigitPatterns = {
+        protected static int[][] DigitPatterns = {
 	        new[] { NarrowWidth, NarrowWidth, WideWidth, WideWidth, NarrowWidth },
 	        new[] { WideWidth, NarrowWidth, NarrowWidth, NarrowWidth, WideWidth },
 	        new[] { NarrowWidth, WideWidth, NarrowWidth, NarrowWidth, WideWidth },
