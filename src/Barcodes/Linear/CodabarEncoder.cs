@@ -12,15 +12,9 @@ namespace Barcodes.Linear
 		private const string Widths = "11111221111221111211222111111121121211112112111121211211122111121121111112211112211121112122121112212121111212121122121121211211121221112221";
 
 		public CodabarEncoder()
-			: base(0, "0123456789-$:/.+ABCD")
+			: base(0, "0123456789-$:/.+ABCD", 16)
 		{
 			TWO_WIDTH_ELEMENTS = true;
-		}
-
-		protected override bool validate(int aCharVal)
-		{
-			int place = index(aCharVal);
-			return place >= 0 && place < 16;
 		}
 
 		public override int[] appendCheckSum(int[] codewordSeq)

@@ -12,16 +12,10 @@ namespace Barcodes.Linear
 		private const string Widths = "111122111212112221111121221211122111112221121211111121111221";
 
 		public Code11Encoder()
-			: base(1, "0123456789-*")
+			: base(1, "0123456789-*", 11)
 		{
 			TWO_WIDTH_ELEMENTS = true;
 			MANDATORY_CHECKSUM = true;
-		}
-
-		protected override bool validate(int aCharVal)
-		{
-			int place = index(aCharVal);
-			return place >= 0 && place < 11;
 		}
 
 		public override int[] appendCheckSum(int[] codewordSeq)

@@ -12,15 +12,10 @@ namespace Barcodes.Linear
 		private const string Widths = "12121212121212211212211212122121122112121221122112212112122121212112121221121221";
 
 		public MsiEncoder(int type)
-			: base(type, "0123456789")
+			: base(type, "0123456789", 10)
 		{
 			TWO_WIDTH_ELEMENTS = true;
 			MANDATORY_CHECKSUM = type != 31;
-		}
-
-		protected override bool validate(int aCharVal)
-		{
-			return index(aCharVal) >= 0;
 		}
 
 		public override int[] appendCheckSum(int[] codewordSeq)

@@ -12,10 +12,20 @@ namespace Barcodes.Linear
 	{
 		protected string charset;
 
-		protected TableEncoder(int type, string charset)
+		/// <summary>How many characters at the front of charset the data may hold.</summary>
+		private int dataChars;
+
+		protected TableEncoder(int type, string charset, int dataChars)
 		{
 			MIN_SYMBOL_STRING_LENGTH = type;
 			this.charset = charset;
+			this.dataChars = dataChars;
+		}
+
+		protected override bool validate(int aCharVal)
+		{
+			int place = index(aCharVal);
+			return place >= 0 && place < dataChars;
 		}
 
 		/// <summary>The place of a character in charset, or -1.</summary>
