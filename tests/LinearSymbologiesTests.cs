@@ -55,7 +55,10 @@ namespace FenriFen.Barcode.Tests
         {
             Linear linear = Symbol(LinearBarcode.ITF14, "1540014128876");
             linear.BearerBar_Hori = 3;
-            Assert.Equal("15400141288763", Read.Text(linear.draw(), BarcodeFormat.ITF));
+            Bitmap image = linear.draw();
+            Assert.Equal("15400141288763", Read.Text(image, BarcodeFormat.ITF));
+            // Top bearer 3 modules (6 px), left bearer 1 module after the 10 px margin, then the quiet zone.
+            Assert.True(Read.Dark(image, image.Width / 2, 5) && Read.Dark(image, 11, 20) && !Read.Dark(image, 12, 20));
             Assert.Equal("15400141288763", Read.Text(Symbol(LinearBarcode.ITF14, "15400141288763").draw(), BarcodeFormat.ITF));
             Assert.Null(Symbol(LinearBarcode.ITF14, "15400141288764").drawToBytes());
             Assert.Null(Symbol(LinearBarcode.ITF14, "154001412887").drawToBytes());
