@@ -20,6 +20,8 @@ namespace BarcodeDefinitions
 		{
 			{ BarcodeConstants.INTERLEAVED25, () => new Barcodes.Numeric.WeightedDigitEncoder() },
 			{ BarcodeConstants.IDENTCODE, () => new Barcodes.Numeric.ElevenDigitEncoder() },
+			{ BarcodeConstants.PDF417, () => new Pdf417Coding.Pdf417Encoder() },
+			{ BarcodeConstants.MICROPDF417, () => new Pdf417Coding.MicroPdf417Encoder() },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
