@@ -43,7 +43,7 @@ namespace FenriFen.Barcode.Tests
             Bitmap image = Pdf("012345").draw();
             Assert.Equal((69 + 17 * 6) * 2, image.Width);
             Assert.Equal(6, image.Height / 6);
-            Assert.True(Read.Dark(image, 0, 0) && Read.Dark(image, 0, 35) && Read.Runs(image, 5, 2) != Read.Runs(image, 6, 2));
+            Assert.True(Read.Runs(image, 0, 2) == Read.Runs(image, 5, 2) && Read.Runs(image, 5, 2) != Read.Runs(image, 6, 2));
             Assert.Equal("012345", Read.Text(image, BarcodeFormat.PDF_417));
             Matrix truncated = Pdf("Compact PDF417");
             truncated.Truncated = true;
@@ -105,6 +105,9 @@ namespace FenriFen.Barcode.Tests
             Assert.Equal(19, Rows(digits, PDFDataMode.Byte));
             // Auto: text, 13 digits as numeric, bytes: 900 and 3, 902 and 5, 901 and 3.
             Assert.Equal(9, Rows("Lot 1234567890123 \u00e9\u00e8", PDFDataMode.Auto));
+            Matrix utf8 = Pdf("~195~169t~195~169");
+            utf8.ECI = 26;
+            Assert.Equal("\u00e9t\u00e9", Read.Text(utf8.draw(), BarcodeFormat.PDF_417));
             Assert.Equal(0, Rows("12A", PDFDataMode.Numeric));
             Assert.Equal(0, Rows("A\u00e9", PDFDataMode.Text));
         }

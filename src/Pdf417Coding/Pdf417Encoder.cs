@@ -267,9 +267,10 @@ namespace Pdf417Coding
 				{
 					value = value << 8 | (long)msg[offset + i + j];
 				}
-				for (int j = 4; j >= 0; j--)
+				int at = cw.Count;
+				for (int j = 0; j < 5; j++, value /= 900)
 				{
-					cw.Add((int)(value / (long)Math.Pow(900, j) % 900));
+					cw.Insert(at, (int)(value % 900));
 				}
 			}
 			for (; i < length; i++)
