@@ -111,7 +111,7 @@ namespace Pdf417Coding
 		}
 
 		/// <summary>The widths of the elements of a pattern of n module bits, or null when one is wider than 6.</summary>
-		protected static int[] runs(int bits, int n)
+		private static int[] runs(int bits, int n)
 		{
 			List<int> widths = new List<int>();
 			for (int i = n - 1; i >= 0; i--)
@@ -239,7 +239,7 @@ namespace Pdf417Coding
 		}
 
 		/// <summary>Numeric compaction: groups of up to 44 digits, each with a leading 1, in base 900.</summary>
-		protected static void numeric(int[] msg, int offset, int length, List<int> cw)
+		private static void numeric(int[] msg, int offset, int length, List<int> cw)
 		{
 			for (int g = 0; g < length; g += 44)
 			{
@@ -300,7 +300,7 @@ namespace Pdf417Coding
 		}
 
 		/// <summary>Reed-Solomon check codewords over GF(929), the generator's roots 3^1 to 3^k.</summary>
-		protected static int[] errorCorrection(int[] data, int length, int k)
+		private static int[] errorCorrection(int[] data, int length, int k)
 		{
 			int[] g = new int[k + 1];
 			g[0] = 1;
