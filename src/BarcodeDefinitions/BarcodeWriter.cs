@@ -54,6 +54,8 @@ namespace BarcodeDefinitions
 			{ BarcodeConstants.MSI11, () => new Barcodes.Linear.MsiEncoder(BarcodeConstants.MSI11) },
 			{ BarcodeConstants.MSI1010, () => new Barcodes.Linear.MsiEncoder(BarcodeConstants.MSI1010) },
 			{ BarcodeConstants.MSI1110, () => new Barcodes.Linear.MsiEncoder(BarcodeConstants.MSI1110) },
+			{ BarcodeConstants.PDF417, () => new Pdf417Coding.Pdf417Encoder() },
+			{ BarcodeConstants.MICROPDF417, () => new Pdf417Coding.MicroPdf417Encoder() },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
