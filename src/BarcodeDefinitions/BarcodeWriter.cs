@@ -20,6 +20,8 @@ namespace BarcodeDefinitions
 		{
 			{ BarcodeConstants.INTERLEAVED25, () => new Barcodes.Numeric.WeightedDigitEncoder() },
 			{ BarcodeConstants.IDENTCODE, () => new Barcodes.Numeric.ElevenDigitEncoder() },
+			{ BarcodeConstants.QRCODE, () => new QrCode.QrCodeEncoder(false) },
+			{ BarcodeConstants.MICROQRCODE, () => new QrCode.QrCodeEncoder(true) },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
