@@ -55,7 +55,7 @@ namespace QrCode
 					application = a + 100;
 					chars.RemoveAt(0);
 				}
-				else if (char.IsDigit((char)Math.Max(a, 0)) && char.IsDigit((char)Math.Max(b, 0)) && a < 128 && b < 128)
+				else if (a >= '0' && a <= '9' && b >= '0' && b <= '9')
 				{
 					application = (a - '0') * 10 + b - '0';
 					chars.RemoveRange(0, 2);
