@@ -56,6 +56,8 @@ namespace BarcodeDefinitions
 			{ BarcodeConstants.MSI1110, () => new Barcodes.Linear.MsiEncoder(BarcodeConstants.MSI1110) },
 			{ BarcodeConstants.PDF417, () => new Pdf417Coding.Pdf417Encoder() },
 			{ BarcodeConstants.MICROPDF417, () => new Pdf417Coding.MicroPdf417Encoder() },
+			{ BarcodeConstants.QRCODE, () => new QrCode.QrCodeEncoder(false) },
+			{ BarcodeConstants.MICROQRCODE, () => new QrCode.QrCodeEncoder(true) },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
