@@ -441,7 +441,7 @@ namespace BarcodeDefinitions
 				float originX = offsetX - minX;
 				float originY = top - minY;
 
-				Bitmap image = new Bitmap(Math.Max(1, (int)Math.Ceiling(imageWidth)), Math.Max(1, (int)Math.Ceiling(imageHeight)));
+				Bitmap image = new Bitmap(Math.Max(1, (int)Math.Ceiling(imageWidth - 0.01f)), Math.Max(1, (int)Math.Ceiling(imageHeight - 0.01f)));
 				image.SetResolution(resolution, resolution);
 				using (Graphics g = Graphics.FromImage(image))
 				using (SolidBrush bars = new SolidBrush(foreColor))
