@@ -20,6 +20,7 @@ namespace BarcodeDefinitions
 		{
 			{ BarcodeConstants.INTERLEAVED25, () => new Barcodes.Numeric.WeightedDigitEncoder() },
 			{ BarcodeConstants.IDENTCODE, () => new Barcodes.Numeric.ElevenDigitEncoder() },
+			{ BarcodeConstants.DATAMATRIX, () => new DataMatrixCoding.DataMatrixEncoder() },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
