@@ -38,6 +38,8 @@ namespace DataMatrixCoding
 			-1, 0, -1, -1, 0, -3, 0, -2, 0, -1, 1, -3, 1, -2, 1, -1
 		};
 
+		private const string FixedAIs = "00 01 02 03 04 11 12 13 14 15 16 17 18 19 20 31 32 33 34 35 36 41";
+
 		private static readonly int[] exp = new int[256], log = new int[256];
 
 		private int size, tail, nrow, ncol;
@@ -73,12 +75,23 @@ namespace DataMatrixCoding
 		/// <summary>Data codewords of the smallest size from formatMode on (same shape) that holds the message, padded.</summary>
 		public override int[] convertCodeword(Gs1MessageEncoder userInput)
 		{
-			int[] v = userInput.getValidMsgValSeq(true);
-			int[] eci = new int[v.Length];
-			for (int p = 0; p < v.Length; p++)
+			int[] src = userInput.getValidMsgValSeq(true);
+			List<int> v = new List<int>(), eci = new List<int>();
+			for (int p = 0, ai = -1; p < src.Length; p++)
 			{
+				// No FNC1 after an AI of predefined length.
+				bool fixedBefore = ai >= 0 && FixedAIs.Contains("" + (char)src[ai + 1] + (char)src[ai + 2]);
+				if (src[p] > 255 && p + 2 < src.Length)
+				{
+					ai = p;
+					if (fixedBefore)
+					{
+						continue;
+					}
+				}
 				EciControlItem item = userInput.getCtrlFuncMgr().getECICtrlItem(p);
-				eci[p] = item == null ? 0 : item.getValue() + 1;
+				eci.Add(item == null ? 0 : item.getValue() + 1);
+				v.Add(src[p]);
 			}
 			List<int> head = new List<int>();
 			if (writer.structuredAppend)
@@ -102,7 +115,7 @@ namespace DataMatrixCoding
 			for (int mode = writer.dataMode > 0 ? writer.dataMode : 1; mode <= (writer.dataMode > 0 ? writer.dataMode : 6); mode++)
 			{
 				tail = -9;
-				List<int> next = encode(v, eci, mode, new List<int>(head));
+				List<int> next = encode(v.ToArray(), eci.ToArray(), mode, new List<int>(head));
 				if (next != null && (cw == null || next.Count < cw.Count))
 				{
 					cw = next;

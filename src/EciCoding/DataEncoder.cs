@@ -55,7 +55,7 @@ namespace EciCoding
 			// Collapse all but the last three values into a list of codewords
 			// Here is where we put temporary shifts for an ECI assignment
 			int hdt = hlds;
-			int[] outData = new int[hdt + 1];
+			int[] outData = new int[2 * hdt + 4];
 			hlds = 0;
 
 			for (int i = 0; i < hdt / 3; i++)
