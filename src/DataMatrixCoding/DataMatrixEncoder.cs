@@ -302,7 +302,10 @@ namespace DataMatrixCoding
 			return c > 255 ? 2 : (c > 127 ? 2 : 0) + (low == 32 || low >= '0' && low <= '9' || low >= 'a' && low <= 'z' ? 1 : 2);
 		}
 
-		/// <summary>The Reed-Solomon codewords of each block (codewords i, i + blocks, ...), interleaved after the data.</summary>
+		/// <summary>
+		/// The Reed-Solomon codewords of each block (codewords i, i + blocks, ...), interleaved after
+		/// the data; in 144x144 the two shorter blocks' come first.
+		/// </summary>
 		public override int[] appendCheckSum(int[] codewordSeq)
 		{
 			int ecc = Sizes[size * 6 + 4], blocks = Sizes[size * 6 + 5], n = codewordSeq.Length;
@@ -329,7 +332,7 @@ namespace DataMatrixCoding
 				}
 				for (int k = 0; k < ecc; k++)
 				{
-					all[n + b + k * blocks] = r[k];
+					all[n + (size == 23 ? (b + 2) % 10 : b) + k * blocks] = r[k];
 				}
 			}
 			return all;
