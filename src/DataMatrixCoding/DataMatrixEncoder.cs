@@ -79,10 +79,10 @@ namespace DataMatrixCoding
 			List<int> v = new List<int>(), eci = new List<int>();
 			for (int p = 0, ai = -1; p < src.Length; p++)
 			{
-				// No FNC1 after an AI of predefined length.
-				bool fixedBefore = ai >= 0 && FixedAIs.Contains("" + (char)src[ai + 1] + (char)src[ai + 2]);
 				if (src[p] > 255 && p + 2 < src.Length)
 				{
+					// No FNC1 after an AI of predefined length.
+					bool fixedBefore = ai >= 0 && FixedAIs.Contains("" + (char)src[ai + 1] + (char)src[ai + 2]);
 					ai = p;
 					if (fixedBefore)
 					{
@@ -92,6 +92,10 @@ namespace DataMatrixCoding
 				EciControlItem item = userInput.getCtrlFuncMgr().getECICtrlItem(p);
 				eci.Add(item == null ? 0 : item.getValue() + 1);
 				v.Add(src[p]);
+			}
+			if (writer.eci > BarcodeConstants.ECI_MAX_VALUE)
+			{
+				return null;
 			}
 			List<int> head = new List<int>();
 			if (writer.structuredAppend)
@@ -116,7 +120,7 @@ namespace DataMatrixCoding
 			{
 				tail = -9;
 				List<int> next = encode(v.ToArray(), eci.ToArray(), mode, new List<int>(head));
-				if (next != null && (cw == null || next.Count < cw.Count))
+				if (cw == null || next.Count < cw.Count)
 				{
 					cw = next;
 					end = tail;
