@@ -58,6 +58,7 @@ namespace BarcodeDefinitions
 			{ BarcodeConstants.MICROPDF417, () => new Pdf417Coding.MicroPdf417Encoder() },
 			{ BarcodeConstants.QRCODE, () => new QrCode.QrCodeEncoder(false) },
 			{ BarcodeConstants.MICROQRCODE, () => new QrCode.QrCodeEncoder(true) },
+			{ BarcodeConstants.DATAMATRIX, () => new DataMatrixCoding.DataMatrixEncoder() },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
