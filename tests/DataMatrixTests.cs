@@ -110,7 +110,7 @@ namespace FenriFen.Barcode.Tests
         {
             Matrix part = DM("123456");
             part.Structured_Append = true;
-            part.Symbol_Index = 1;
+            part.Symbol_Index = 2;
             part.Symbol_Count = 3;
             // zint -b 71 --square --structapp=2,3 -d 123456 --dump
             Assert.Equal(ZintStructuredAppend, Hex(part.draw()));

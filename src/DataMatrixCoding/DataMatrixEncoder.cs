@@ -100,11 +100,11 @@ namespace DataMatrixCoding
 			List<int> head = new List<int>();
 			if (writer.structuredAppend)
 			{
-				if (writer.symbolCount < 2 || writer.symbolCount > 16 || writer.symbolIndex < 0 || writer.symbolIndex >= writer.symbolCount)
+				if (writer.symbolCount < 2 || writer.symbolCount > 16 || writer.symbolIndex < 1 || writer.symbolIndex > writer.symbolCount)
 				{
 					return null;
 				}
-				head.AddRange(new[] { 233, writer.symbolIndex << 4 | 17 - writer.symbolCount, 1, 1 });
+				head.AddRange(new[] { 233, writer.symbolIndex - 1 << 4 | 17 - writer.symbolCount, 1, 1 });
 			}
 			if (writer.fnc1Mode == BarcodeConstants.FNC1_1ST_POS)
 			{
