@@ -20,6 +20,8 @@ namespace BarcodeDefinitions
 		{
 			{ BarcodeConstants.INTERLEAVED25, () => new Barcodes.Numeric.WeightedDigitEncoder() },
 			{ BarcodeConstants.IDENTCODE, () => new Barcodes.Numeric.ElevenDigitEncoder() },
+			{ BarcodeConstants.CODE128, () => new Code128Coding.Code128Symbol() },
+			{ BarcodeConstants.EAN128, () => new Code128Coding.Gs1Code128Symbol() },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
