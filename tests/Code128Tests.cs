@@ -24,7 +24,7 @@ namespace FenriFen.Barcode.Tests
         [Fact]
         public void Code128ReadsBackWhatItWasGiven()
         {
-            foreach (string data in new[] { "Code 128 test!", "\tab\ncD\u0001e~\u007f" })
+            foreach (string data in new[] { "Code 128 test!", "\tab\ncD\u0001e~\u007f", "\r" })
             {
                 Assert.Equal(data, Read.Text(Draw(LinearBarcode.Code128, data), BarcodeFormat.CODE_128));
             }

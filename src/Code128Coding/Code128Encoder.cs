@@ -249,7 +249,7 @@ namespace Code128Coding {
             } else {
                 if (inputSymbolCharSeq.Length >= 4 && Code128Encoder.isDigitRun(inputSymbolCharSeq, 0, 4)) {
                     return Code128Encoder.START_C_CHAR_SET;
-                } else if (Code128Encoder.isAsciiControlChar(inputSymbolCharSeq[0]) && Code128Encoder.isAsciiLoLetter(inputSymbolCharSeq[1])) {
+                } else if (inputSymbolCharSeq.Length > 1 && Code128Encoder.isAsciiControlChar(inputSymbolCharSeq[0]) && Code128Encoder.isAsciiLoLetter(inputSymbolCharSeq[1])) {
                     return Code128Encoder.START_A_CHAR_SET;
                 }
             }
