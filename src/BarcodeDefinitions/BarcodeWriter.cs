@@ -59,6 +59,8 @@ namespace BarcodeDefinitions
 			{ BarcodeConstants.QRCODE, () => new QrCode.QrCodeEncoder(false) },
 			{ BarcodeConstants.MICROQRCODE, () => new QrCode.QrCodeEncoder(true) },
 			{ BarcodeConstants.DATAMATRIX, () => new DataMatrixCoding.DataMatrixEncoder() },
+			{ BarcodeConstants.CODE128, () => new Code128Coding.Code128Symbol() },
+			{ BarcodeConstants.EAN128, () => new Code128Coding.Gs1Code128Symbol() },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
