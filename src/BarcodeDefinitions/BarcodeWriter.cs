@@ -20,6 +20,9 @@ namespace BarcodeDefinitions
 		{
 			{ BarcodeConstants.INTERLEAVED25, () => new Barcodes.Numeric.WeightedDigitEncoder() },
 			{ BarcodeConstants.IDENTCODE, () => new Barcodes.Numeric.ElevenDigitEncoder() },
+			{ BarcodeConstants.RSS14, () => new Numeric13Coding.DataBarOmni() },
+			{ BarcodeConstants.RSSLIMITED, () => new Numeric13Coding.Numeric13Symbol() },
+			{ BarcodeConstants.RSSEXPANDEDSTACKED, () => new Numeric13Coding.StackedEncoder() },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
