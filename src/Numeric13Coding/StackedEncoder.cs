@@ -60,7 +60,8 @@ namespace Numeric13Coding
        
         public override int[] convertCodeword(Gs1MessageEncoder userInput)
         {
-            return StackedSymbolEncoder.encodeMessage(userInput.getValidMsgValSeq(true));
+            setSegmentWidth(2 * writer.columnCount);
+            return StackedSymbolEncoder.encodeMessage(userInput.getValidMsgValSeq(true), defSegmentWidth);
         }
 
 		/// <summary>
@@ -132,11 +133,11 @@ namespace Numeric13Coding
                 {
                     needsReverse = (i % 2 == 0) ? false : true;
                 }
-                // A final incomplete segment always runs forward and starts with an extra guard
-                // pattern, which moves x on by one.
+                // A final incomplete segment of an odd count of pairs that would run backwards
+                // runs forward instead and starts with an extra guard pattern, which moves x on by one.
                 if (i == segmentsCount - 1)
                 {
-                    if (isIncomplete)
+                    if (isIncomplete && needsReverse && (codewordSeq.Length + 2) % defSegmentWidth / 2 % 2 == 1)
                     {
                         needsReverse = false;
                         complete = true;
@@ -172,10 +173,10 @@ namespace Numeric13Coding
                             {
                                 index = x++;
                             }
-                            // Even-indexed elements come out dark (0) and odd-indexed ones light
-                            // (1). The neighbouring separator rows get the inverse, except below
+                            // Elements even-indexed in the whole symbol come out dark (0) and
+                            // odd-indexed ones light (1). The neighbouring separator rows get the inverse, except below
                             // the last segment and above the first.
-                            bits[i * 4][index] = j % 2;
+                            bits[i * 4][index] = k % 2;
                             if (i != segmentsCount - 1)
                             {
                                 bits[i * 4 + 1][index] = bits[i * 4][index] == BAR_DARK ? BAR_LIGHT : BAR_DARK;
@@ -204,8 +205,8 @@ namespace Numeric13Coding
                     }
                 }
 
-                bits[i * 4][x++] = (i % 2 == 0) ? BAR_DARK : BAR_LIGHT;
-                bits[i * 4][x] = (i % 2 == 0) ? BAR_LIGHT : BAR_DARK;
+                bits[i * 4][x++] = (bits[i * 4][x - 2] == BAR_LIGHT) ? BAR_DARK : BAR_LIGHT;
+                bits[i * 4][x] = (bits[i * 4][x - 2] == BAR_LIGHT) ? BAR_LIGHT : BAR_DARK;
 
                 // The unused columns of the last segment are marked LINKED_SEGMENT; the separator
                 // pass below looks for that marker in the next row.
@@ -236,9 +237,10 @@ namespace Numeric13Coding
                         bits[j * 4 + 2][i] = (i % 2 == 0) ? BAR_DARK : BAR_LIGHT;
                         if (bits[j * 4 + 4][i] == LINKED_SEGMENT)
                         {
-                            // Writes to i-k with k up to 3. This is in range because the check
-                            // only runs when i is 4 or more.
-                            for (int k = 0; k < 4; k++)
+                            // Writes to i-k with k up to 4, so that the last four columns of the
+                            // row below stay free too. This is in range because the check only
+                            // runs when i is 4 or more.
+                            for (int k = 0; k <= 4; k++)
                             {
                                 bits[j * 4 + 3][i - k] = BAR_DARK;
                             }
@@ -256,7 +258,7 @@ namespace Numeric13Coding
 
 		public override BarElement[][] encodeCodewordsToBarMatrix(int[] codewordSeq)
 		{
-			return null;
+			return translate2D(codewordSeq);
 		}
 
 		private int getColumnWidth(int segmentWidth)
