@@ -17,6 +17,18 @@ namespace FenriFen.Barcode.Tests
         }
 
         [Fact]
+        public void Gs1DataBarReadsBackAsItsGtin()
+        {
+            Linear linear = new Linear { BarcodeType = LinearBarcode.GS1databar, Valid_Data = "2001234567890", Left_Margin = 10, Right_Margin = 10 };
+            Bitmap image = linear.draw();
+            Assert.Equal("20012345678909", Read.Text(image, BarcodeFormat.RSS_14));
+            // zint -b 29 --dump, from the first bar.
+            Assert.Equal("111331151274111221215125121112112833212123211", Read.Runs(image, image.Height / 3, 2));
+            linear.Valid_Data = "20012345678908";
+            Assert.Null(linear.drawToBytes());
+        }
+
+        [Fact]
         public void LimitedDrawsZintsModulesAndTakesOnlyLeading0Or1()
         {
             Bitmap image = Writer(51, "1501234567890").renderBarcode();
@@ -24,5 +36,39 @@ namespace FenriFen.Barcode.Tests
             Assert.Equal("132223212111123112111121122112121123213222211", Read.Runs(image, image.Height / 2, 1));
             Assert.ThrowsAny<System.Exception>(() => Writer(51, "2501234567890").renderBarcode());
         }
+
+        /// <summary>Each pixel row as zint's --dump prints it: hex bytes of 8 modules.</summary>
+        private static string Hex(Bitmap image)
+        {
+            System.Text.StringBuilder rows = new System.Text.StringBuilder();
+            for (int y = 0; y < image.Height; y++)
+            {
+                for (int x = 0; x < image.Width; x += 8)
+                {
+                    int b = 0;
+                    for (int k = 0; k < 8; k++) b = b * 2 + (x + k < image.Width && Read.Dark(image, x + k, y) ? 1 : 0);
+                    rows.Append(b.ToString("X2"));
+                }
+                rows.Append(' ');
+            }
+            return rows.ToString().Trim();
+        }
+
+        [Fact]
+        public void ExpandedStackedDrawsZintsModulesTwoPairsARow()
+        {
+            BarcodeWriter writer = Writer(53, "(01)98898765432106(3202)012345(15)991231");
+            writer.setColumnCount(2);
+            writer.setBarHeight(1);
+            // zint -b 81 --cols=2 --dump: a compressed weight-and-date method, the second row backwards.
+            Assert.Equal(ZintWeight, Hex(writer.renderBarcode()));
+            writer.setData("(01)00012345678905(10)ABC123");
+            // The general-purpose method; the last row holds one pair and runs forward.
+            Assert.Equal(ZintBatch, Hex(writer.renderBarcode()));
+        }
+
+        private const string ZintWeight = "48636FF0B8651A062BF0E9C094 079C900A479AE5F9D40A163F40 05555555555555555555555540 0E84E100B961DB7C8940A620C0 A17B1CFF469E2483743F19DF28";
+        private const string ZintBatch = "5D90EFF0B117179BEBE062C374 026F100A4EE8E86414151D3C80 05555555555555555555555540 04096100A408D7B38940A14840 BBF69CFF5BF7284C743F1EB788 "
+            + "04096100A408D7B38940A14840 05555555555555555555555540 0234142A4BDE80000000000000 4DCBE3C0B42110000000000000";
     }
 }

@@ -156,6 +156,10 @@ namespace Numeric13Coding
                     x++;
                 }
 
+                // A backward segment mirrors its elements within its own width: 17 modules a
+                // character and 15 a finder pattern of each pair.
+                int inRow = System.Math.Min(defSegmentWidth, codewordSeq.Length + 1 - i * defSegmentWidth);
+
                 // Takes columnWidth - 4 element widths per segment; elements past the end of
                 // symbolCharacter are skipped, which leaves the tail short.
                 for (int j = 0; j < columnWidth - 4; j++)
@@ -167,7 +171,7 @@ namespace Numeric13Coding
                             int index;
                             if (needsReverse)
                             {
-                                index = displayColumns - 1 - x++;
+                                index = 17 * inRow + 15 * ((inRow + 1) / 2) + 3 - x++;
                             }
                             else
                             {
@@ -205,6 +209,11 @@ namespace Numeric13Coding
                     }
                 }
 
+                if (complete)
+                {
+                    // The separator keeps its first four columns after the extra one light.
+                    bits[i * 4 - 1][4] = BAR_DARK;
+                }
                 bits[i * 4][x++] = (bits[i * 4][x - 2] == BAR_LIGHT) ? BAR_DARK : BAR_LIGHT;
                 bits[i * 4][x] = (bits[i * 4][x - 2] == BAR_LIGHT) ? BAR_LIGHT : BAR_DARK;
 

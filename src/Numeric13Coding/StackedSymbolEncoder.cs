@@ -23,6 +23,8 @@ namespace Numeric13Coding
 
 		private const char FNC1 = '\u001d';
 
+		private const string alphaSpecials = "*,-./";
+
 		/// <summary>ISO/IEC 646 characters beyond digits and letters, valued 232 on in 8 bits.</summary>
 		private const string isoSpecials = "!\"%&'()*+,-./:;<=>?_ ";
 
@@ -180,7 +182,7 @@ namespace Numeric13Coding
 					mode = 0;
 					i++;
 				}
-				else if (digits >= 6 || digits >= 4 && i + digits == data.Length)
+				else if (digits >= 4 && i + digits == data.Length || digits >= (mode == 1 || i + digits < data.Length && isAlphanumeric(data[i + digits]) ? 6 : 10))
 				{
 					bits.Append("000");
 					mode = 0;
@@ -200,9 +202,9 @@ namespace Numeric13Coding
 					append(bits, c - 'A' + (mode == 1 ? 32 : 64), mode == 1 ? 6 : 7);
 					i++;
 				}
-				else if (mode == 1 && "*,-./".IndexOf(c) >= 0)
+				else if (mode == 1 && alphaSpecials.IndexOf(c) >= 0)
 				{
-					append(bits, "*,-./".IndexOf(c) + 58, 6);
+					append(bits, alphaSpecials.IndexOf(c) + 58, 6);
 					i++;
 				}
 				else if (mode == 1)
@@ -243,11 +245,16 @@ namespace Numeric13Coding
 		private static int alphanumericRun(string data, int start)
 		{
 			int i = start;
-			while (i < data.Length && i - start < 10 && (data[i] >= '0' && data[i] <= '9' || data[i] >= 'A' && data[i] <= 'Z' || "*,-./".IndexOf(data[i]) >= 0))
+			while (i < data.Length && i - start < 10 && isAlphanumeric(data[i]))
 			{
 				i++;
 			}
 			return i == data.Length || data[i] == FNC1 || i - start == 10 ? i - start : 0;
+		}
+
+		private static bool isAlphanumeric(char c)
+		{
+			return c >= '0' && c <= '9' || c >= 'A' && c <= 'Z' || alphaSpecials.IndexOf(c) >= 0;
 		}
 
 		private static int numericValue(char c)
