@@ -91,16 +91,29 @@ namespace Numeric13Coding
 				}
 			}
 			first = bits.Length > 1 ? count : 0;
+			// A price (392x) or a price and its currency (393x) of decimals 0 to 3 leads the general data.
+			bool price = gtin != null && gtin[0] == '9' && weightAi.Length == 4 && (weightAi.StartsWith("392") || weightAi.StartsWith("393") && isDigits(values[1].Substring(0, System.Math.Min(3, values[1].Length)), 3)) && weightAi[3] <= '3';
 			if (first == 0)
 			{
-				bits.Append(gtin != null ? "1" : "00");
+				bits.Append(price ? (weightAi[2] == '2' ? "01100" : "01101") : gtin != null ? "1" : "00");
 				lengthField = bits.Length;
 				bits.Append("00");
-				if (gtin != null)
+				if (gtin != null && !price)
 				{
 					append(bits, gtin[0] - '0', 4);
+				}
+				if (gtin != null)
+				{
 					appendGtin(bits, gtin);
 					first = 1;
+				}
+				if (price)
+				{
+					append(bits, weightAi[3] - '0', 2);
+					if (weightAi[2] == '3')
+					{
+						append(bits, int.Parse(values[1].Substring(0, 3)), 10);
+					}
 				}
 			}
 			StringBuilder data = new StringBuilder();
@@ -112,7 +125,7 @@ namespace Numeric13Coding
 					data.Append(FNC1);
 				}
 			}
-			int mode = encodeGeneral(bits, data.ToString());
+			int mode = encodeGeneral(bits, data.ToString().Substring(price ? weightAi[2] == '2' ? 4 : 7 : 0));
 			if (mode < 0)
 			{
 				return null;
