@@ -33,7 +33,7 @@ namespace Numeric13Coding
 		/// method that its AIs allow, else the general-purpose one after the GTIN or from the start.
 		/// The symbol's last row of segmentWidth characters keeps at least two. Null when invalid.
 		/// </summary>
-		public static int[] encodeMessage(int[] msgValSeq, int segmentWidth = 2)
+		public static int[] encodeMessage(int[] msgValSeq, int segmentWidth)
 		{
 			List<string> ais = new List<string>(), values = new List<string>();
 			for (int i = 0; i < msgValSeq.Length; i++)
