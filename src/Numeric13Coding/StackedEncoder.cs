@@ -178,8 +178,8 @@ namespace Numeric13Coding
                                 index = x++;
                             }
                             // Elements even-indexed in the whole symbol come out dark (0) and
-                            // odd-indexed ones light (1). The neighbouring separator rows get the inverse, except below
-                            // the last segment and above the first.
+                            // odd-indexed ones light (1). The neighbouring separator rows get the
+                            // inverse, except below the last segment and above the first.
                             bits[i * 4][index] = k % 2;
                             if (i != segmentsCount - 1)
                             {
