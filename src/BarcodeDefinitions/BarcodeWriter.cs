@@ -61,6 +61,9 @@ namespace BarcodeDefinitions
 			{ BarcodeConstants.DATAMATRIX, () => new DataMatrixCoding.DataMatrixEncoder() },
 			{ BarcodeConstants.CODE128, () => new Code128Coding.Code128Symbol() },
 			{ BarcodeConstants.EAN128, () => new Code128Coding.Gs1Code128Symbol() },
+			{ BarcodeConstants.RSS14, () => new Numeric13Coding.DataBarOmni() },
+			{ BarcodeConstants.RSSLIMITED, () => new Numeric13Coding.Numeric13Symbol() },
+			{ BarcodeConstants.RSSEXPANDEDSTACKED, () => new Numeric13Coding.StackedEncoder() },
 		};
 
 		internal int type = BarcodeConstants.CODE128;
