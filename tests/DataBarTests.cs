@@ -68,6 +68,8 @@ namespace FenriFen.Barcode.Tests
             writer.setBarWidth(2);
             writer.setBarHeight(60);
             Assert.Equal("(01)00012345678905(10)ABC123", Read.Decode(writer.renderBarcode(), BarcodeFormat.RSS_EXPANDED).Text);
+            writer.setData("(01)123");
+            Assert.ThrowsAny<System.Exception>(() => writer.renderBarcode());
         }
 
         private const string ZintWeight = "48636FF0B8651A062BF0E9C094 079C900A479AE5F9D40A163F40 05555555555555555555555540 0E84E100B961DB7C8940A620C0 A17B1CFF469E2483743F19DF28";

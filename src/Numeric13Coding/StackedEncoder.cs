@@ -60,6 +60,10 @@ namespace Numeric13Coding
        
         public override int[] convertCodeword(Gs1MessageEncoder userInput)
         {
+            if (Gs1Parsing.Gs1Parser.parseStringToGS1Message(writer.data) == null)
+            {
+                return null;
+            }
             setSegmentWidth(2 * writer.columnCount);
             return StackedSymbolEncoder.encodeMessage(userInput.getValidMsgValSeq(true), defSegmentWidth);
         }
