@@ -37,23 +37,6 @@ namespace FenriFen.Barcode.Tests
             Assert.ThrowsAny<System.Exception>(() => Writer(51, "2501234567890").renderBarcode());
         }
 
-        /// <summary>Each pixel row as zint's --dump prints it: hex bytes of 8 modules.</summary>
-        private static string Hex(Bitmap image)
-        {
-            System.Text.StringBuilder rows = new System.Text.StringBuilder();
-            for (int y = 0; y < image.Height; y++)
-            {
-                for (int x = 0; x < image.Width; x += 8)
-                {
-                    int b = 0;
-                    for (int k = 0; k < 8; k++) b = b * 2 + (x + k < image.Width && Read.Dark(image, x + k, y) ? 1 : 0);
-                    rows.Append(b.ToString("X2"));
-                }
-                rows.Append(' ');
-            }
-            return rows.ToString().Trim();
-        }
-
         [Fact]
         public void ExpandedStackedDrawsZintsModulesTwoPairsARow()
         {
@@ -61,10 +44,10 @@ namespace FenriFen.Barcode.Tests
             writer.setColumnCount(2);
             writer.setBarHeight(1);
             // zint -b 81 --cols=2 --dump: a compressed weight-and-date method, the second row backwards.
-            Assert.Equal(ZintWeight, Hex(writer.renderBarcode()));
+            Assert.Equal(ZintWeight, Read.Hex(writer.renderBarcode(), 1, 1, 8, " "));
             writer.setData("(01)00012345678905(10)ABC123");
             // The general-purpose method; the last row holds one pair and runs forward.
-            Assert.Equal(ZintBatch, Hex(writer.renderBarcode()));
+            Assert.Equal(ZintBatch, Read.Hex(writer.renderBarcode(), 1, 1, 8, " "));
             writer.setBarWidth(2);
             writer.setBarHeight(60);
             Assert.Equal("(01)00012345678905(10)ABC123", Read.Decode(writer.renderBarcode(), BarcodeFormat.RSS_EXPANDED).Text);

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Linq;
 using FenriFen.Barcode.Control;
 using Xunit;
 using ZXing;
@@ -17,13 +16,6 @@ namespace FenriFen.Barcode.Tests
         private static string Text(Matrix matrix)
         {
             return Read.Text(matrix.draw(), BarcodeFormat.DATA_MATRIX);
-        }
-
-        /// <summary>The symbol's modules as zint --dump prints them: each row in hex, 0-padded to whole bytes.</summary>
-        private static string Hex(Bitmap image)
-        {
-            return string.Join(" ", Enumerable.Range(0, image.Height / 4).Select(y => string.Concat(Enumerable.Range(0, (image.Width / 4 + 7) / 8)
-                .Select(b => Enumerable.Range(b * 8, 8).Aggregate(0, (v, x) => v * 2 + (x < image.Width / 4 && Read.Dark(image, x * 4 + 2, y * 4 + 2) ? 1 : 0)).ToString("X2")))));
         }
 
         [Fact]
@@ -113,7 +105,7 @@ namespace FenriFen.Barcode.Tests
             part.Symbol_Index = 2;
             part.Symbol_Count = 3;
             // zint -b 71 --square --structapp=2,3 -d 123456 --dump
-            Assert.Equal(ZintStructuredAppend, Hex(part.draw()));
+            Assert.Equal(ZintStructuredAppend, Read.Hex(part.draw(), 4, 4, 8, " "));
             part.Symbol_Count = 1;
             Assert.Null(part.drawToBytes());
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using System.Text;
 using FenriFen.Barcode.Control;
 using Xunit;
 using ZXing;
@@ -129,34 +128,13 @@ namespace FenriFen.Barcode.Tests
             return new Matrix { BarcodeType = MatrixBarcode.MicroPDF417, Valid_Data = data, Version_microPDF417 = version };
         }
 
-        /// <summary>The modules of each row (2 px wide, 6 px tall) as zint's --dump hex.</summary>
-        private static string Dump(Bitmap image)
-        {
-            StringBuilder hex = new StringBuilder();
-            for (int y = 3; y < image.Height; y += 6)
-            {
-                int modules = (image.Width / 2 + 3) / 4 * 4, nibble = 0;
-                for (int i = 0; i < modules; i++)
-                {
-                    nibble = nibble << 1 | (2 * i < image.Width && Read.Dark(image, 2 * i + 1, y) ? 1 : 0);
-                    if (i % 4 == 3)
-                    {
-                        hex.Append("0123456789ABCDEF"[nibble]);
-                        nibble = 0;
-                    }
-                }
-                hex.Append(',');
-            }
-            return hex.ToString();
-        }
-
         [Fact]
         public void MicroPdf417DrawsZintsModules()
         {
             // zint -b 84 --cols=N -d DATA --dump
-            Assert.Equal(Zint12345, Dump(Micro("12345", MicroPDFVersion.V1X11).draw()));
-            Assert.Equal(ZintText, Dump(Micro("MicroPDF417 text", MicroPDFVersion.V2X8).draw()));
-            Assert.Equal(Zint60, Dump(Micro("MicroPDF417 is a compact two dimensional barcode type 123456", MicroPDFVersion.V4X4).draw()));
+            Assert.Equal(Zint12345, Read.Hex(Micro("12345", MicroPDFVersion.V1X11).draw(), 2, 6, 4, ","));
+            Assert.Equal(ZintText, Read.Hex(Micro("MicroPDF417 text", MicroPDFVersion.V2X8).draw(), 2, 6, 4, ","));
+            Assert.Equal(Zint60, Read.Hex(Micro("MicroPDF417 is a compact two dimensional barcode type 123456", MicroPDFVersion.V4X4).draw(), 2, 6, 4, ","));
         }
 
         [Fact]
@@ -168,8 +146,8 @@ namespace FenriFen.Barcode.Tests
             Assert.Null(Micro(Text1000.Substring(0, 300), MicroPDFVersion.V1X11).drawToBytes());
         }
 
-        private const string Zint12345 = "C8A18C9CD4,E8BC115ED4,ECA99F1E54,CCB4161C54,DCA37D1854,DEB247D8D4,CEB9D41894,EEB8CE5C94,E6A0A3DE94,F6B5181EB4,F2BEB71EA4,";
-        private const string ZintText = "C8A18C9F35EE6A,E8B2E1189D0F6A,ECA0E997046F2A,CCBED794306E2A,DCBCBB986F4C2A,DEBF2C978CCC6A,CEA18C9DD40C4A,EEB9761CCE4E4A,E6AE4610E46F4A,F6B3199A3BCF5A,F2BC28541E8F52,";
-        private const string Zint60 = "DD218C9F35EB13B21931A0DD2,D92FB3DB07AB1B4389E8A0D92,D9ACDE13EECA1AF211FAE6D9A,DBB44C18B1CA3BEAF98518DBA,DB377D161F2A334E11ECE6DB2,DA26271C8FAA72237DBA70DA2,D235EF9EE6EA626E3194C0D22,D6311C5E2A0AE305D1EB9CD62,D72883DF2F6AC31F258F92D72,D7A18C90C64A4218C96304D7A,D3BCCC5C468B43CEE5785ED3A,D32F411857C942D879113CD32,D13DD310B9C96270E98EC8D12,D1B9BCD1DFA973D42193C6D1A,D0A50F1FA68B72117915E0D0A,";
+        private const string Zint12345 = "C8A18C9CD4,E8BC115ED4,ECA99F1E54,CCB4161C54,DCA37D1854,DEB247D8D4,CEB9D41894,EEB8CE5C94,E6A0A3DE94,F6B5181EB4,F2BEB71EA4";
+        private const string ZintText = "C8A18C9F35EE6A,E8B2E1189D0F6A,ECA0E997046F2A,CCBED794306E2A,DCBCBB986F4C2A,DEBF2C978CCC6A,CEA18C9DD40C4A,EEB9761CCE4E4A,E6AE4610E46F4A,F6B3199A3BCF5A,F2BC28541E8F52";
+        private const string Zint60 = "DD218C9F35EB13B21931A0DD2,D92FB3DB07AB1B4389E8A0D92,D9ACDE13EECA1AF211FAE6D9A,DBB44C18B1CA3BEAF98518DBA,DB377D161F2A334E11ECE6DB2,DA26271C8FAA72237DBA70DA2,D235EF9EE6EA626E3194C0D22,D6311C5E2A0AE305D1EB9CD62,D72883DF2F6AC31F258F92D72,D7A18C90C64A4218C96304D7A,D3BCCC5C468B43CEE5785ED3A,D32F411857C942D879113CD32,D13DD310B9C96270E98EC8D12,D1B9BCD1DFA973D42193C6D1A,D0A50F1FA68B72117915E0D0A";
     }
 }

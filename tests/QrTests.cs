@@ -1,7 +1,5 @@
 using System;
-using System.Drawing;
 using System.Linq;
-using System.Text;
 using FenriFen.Barcode.Control;
 using Xunit;
 using ZXing;
@@ -115,34 +113,13 @@ namespace FenriFen.Barcode.Tests
 			return new Matrix { BarcodeType = MatrixBarcode.MicroQRcode, Valid_Data = data, Version_MicroQRcode = version, Width_X = 1 };
 		}
 
-		/// <summary>The modules of each row as hex digits, as zint --dump writes them.</summary>
-		private static string Modules(Matrix matrix)
-		{
-			Bitmap image = matrix.draw();
-			StringBuilder hex = new StringBuilder();
-			for (int y = 0; y < image.Height; y++)
-			{
-				for (int x = 0; x < image.Width; x += 4)
-				{
-					int nibble = 0;
-					for (int b = 0; b < 4; b++)
-					{
-						nibble = nibble * 2 + (x + b < image.Width && Read.Dark(image, x + b, y) ? 1 : 0);
-					}
-					hex.Append(nibble.ToString("X"));
-				}
-				hex.Append(y + 1 < image.Height ? "," : "");
-			}
-			return hex.ToString();
-		}
-
 		[Fact]
 		public void MicroQrDrawsZintsModules()
 		{
-			Assert.Equal(ZintM1, Modules(Micro("12345", MicroQRCodeVersion.M1)));
-			Assert.Equal(ZintM2L, Modules(Micro("HELLO", MicroQRCodeVersion.M2_L)));
+			Assert.Equal(ZintM1, Read.Hex(Micro("12345", MicroQRCodeVersion.M1).draw(), 1, 1, 4, ","));
+			Assert.Equal(ZintM2L, Read.Hex(Micro("HELLO", MicroQRCodeVersion.M2_L).draw(), 1, 1, 4, ","));
 			// A byte character takes M3: the version grows at level L.
-			Assert.Equal(ZintM3L, Modules(Micro("A1b2", MicroQRCodeVersion.M2_L)));
+			Assert.Equal(ZintM3L, Read.Hex(Micro("A1b2", MicroQRCodeVersion.M2_L).draw(), 1, 1, 4, ","));
 		}
 
 		[Fact]

@@ -55,6 +55,31 @@ namespace FenriFen.Barcode.Tests
             return runs.ToString();
         }
 
+        /// <summary>
+        /// The modules as zint's --dump prints them in hex: each row's modules, read at their centres
+        /// and padded with light ones to whole groups of padBits, four to a hex digit; rows joined by separator.
+        /// </summary>
+        public static string Hex(Bitmap image, int module, int rowHeight, int padBits, string separator)
+        {
+            int modules = (image.Width / module + padBits - 1) / padBits * padBits;
+            string[] rows = new string[image.Height / rowHeight];
+            for (int y = 0; y < rows.Length; y++)
+            {
+                StringBuilder hex = new StringBuilder();
+                for (int x = 0; x < modules; x += 4)
+                {
+                    int nibble = 0;
+                    for (int b = x; b < x + 4; b++)
+                    {
+                        nibble = nibble * 2 + (b * module < image.Width && Dark(image, b * module + module / 2, y * rowHeight + rowHeight / 2) ? 1 : 0);
+                    }
+                    hex.Append(nibble.ToString("X"));
+                }
+                rows[y] = hex.ToString();
+            }
+            return string.Join(separator, rows);
+        }
+
         public static bool Dark(Bitmap image, int x, int y)
         {
             return image.GetPixel(x, y).GetBrightness() < 0.5f;
