@@ -362,15 +362,14 @@ namespace BarcodeDefinitions
 			float x = px(barWidth);
 			float height = px(barHeight);
 			float left = px(leftMargin), right = px(rightMargin), top = px(topMargin), bottom = px(bottomMargin);
-			float width = 0;
+			// The main rows, then the supplement after its space.
+			float mainWidth = 0;
 			foreach (BarElement[] row in symbol.rows)
 			{
-				width = Math.Max(width, rowWidth(symbology, row, x));
+				mainWidth = Math.Max(mainWidth, rowWidth(symbology, row, x));
 			}
-			if (symbol.supplement != null)
-			{
-				width += px(supSpace) + rowWidth(symbology, symbol.supplement, x);
-			}
+			float supplementLeft = symbol.supplement != null ? mainWidth + px(supSpace) : mainWidth;
+			float width = symbol.supplement != null ? supplementLeft + rowWidth(symbology, symbol.supplement, x) : mainWidth;
 			float quiet = bearerBar > 0 ? 10 * x : 0;
 			float barcodeWidthPx = px(barcodeWidth);
 			if (autoResizing && barcodeWidthPx > 0 && width > 0)
@@ -379,6 +378,8 @@ namespace BarcodeDefinitions
 				float fit = (barcodeWidthPx - left - right - 2 * (quiet + bearerBarVert * x)) / (width + 2 * quiet + 2 * bearerBarVert * x);
 				x *= fit;
 				quiet *= fit;
+				mainWidth *= fit;
+				supplementLeft *= fit;
 				width *= fit;
 			}
 			BearerBar bearer = bearerFrame(x);
@@ -398,19 +399,19 @@ namespace BarcodeDefinitions
 				barsHeight = rowDepth(symbol.rows[0]) * height;
 			}
 
-			using (Bitmap scratch = new Bitmap(1, 1))
+			// The text is measured at the resolution it is drawn at.
+			Bitmap scratch = new Bitmap(1, 1);
+			scratch.SetResolution(resolution, resolution);
+			using (scratch)
 			using (Graphics measure = Graphics.FromImage(scratch))
 			{
-				scratch.SetResolution(resolution, resolution);
 				Font font = textFont ?? SystemFonts.DefaultFont;
 				float textHeight = font.GetHeight(measure);
 				float textGap = px(textMargin);
-				float supplementLeft = width - (symbol.supplement != null ? rowWidth(symbology, symbol.supplement, x) : 0);
 
 				// Places relative to the top left corner of the bars; the frame of bearer bars
 				// stands around the bars and their quiet zones.
 				float frame = quiet + bearerV;
-				float mainWidth = symbol.supplement != null ? supplementLeft - px(supSpace) : width;
 				List<RectangleF> places = new List<RectangleF>();
 				float minX = -frame, maxX = width + frame, minY = -bearerH, maxY = barsHeight + bearerH;
 				foreach (TextPlacement text in symbol.text ?? new TextPlacement[0])
