@@ -110,6 +110,16 @@ namespace FenriFen.Barcode.Tests
             Assert.Null(part.drawToBytes());
         }
 
+        [Fact]
+        public void MacroAndReaderProgrammingLeadTheSymbol()
+        {
+            Assert.Equal("[)>\u001e05\u001dABC\u001e\u0004", Text(DM("~m5ABC")));
+            Assert.Equal("[)>\u001e06\u001dABC\u001e\u0004", Text(DM("~m6ABC")));
+            // zint -b 71 --square --init -d ABC --dump
+            Assert.Equal("AAA AC7 8A4 A03 C22 B51 822 BA7 8CC A05 86A FFF", Read.Hex(DM("~rpABC").draw(), 4, 4, 12, " "));
+            Assert.Equal("Barcode Setting Error", Assert.ThrowsAny<Exception>(() => DM("A~m5BC").draw()).Message);
+        }
+
         private const string ZintStructuredAppend = "AAA8 8404 B8F0 E3C4 ECE8 E01C A528 F23C C390 CF24 E0E8 F21C C600 FFFC";
     }
 }

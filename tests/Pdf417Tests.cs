@@ -107,6 +107,10 @@ namespace FenriFen.Barcode.Tests
             Matrix utf8 = Pdf("~195~169t~195~169");
             utf8.ECI = 26;
             Assert.Equal("\u00e9t\u00e9", Read.Text(utf8.draw(), BarcodeFormat.PDF_417));
+            Assert.Equal("abcaf\u00e9", Read.Text(Pdf("ab~7000026caf~195~169").draw(), BarcodeFormat.PDF_417));
+            Matrix eci = Micro("caf~195~169", MicroPDFVersion.V1X11);
+            eci.ECI = 26;
+            Assert.Equal(Read.Hex(eci.draw(), 2, 6, 4, ","), Read.Hex(Micro("~7000026caf~195~169", MicroPDFVersion.V1X11).draw(), 2, 6, 4, ","));
             Assert.Equal(0, Rows("12A", PDFDataMode.Numeric));
             Assert.Equal(0, Rows("A\u00e9", PDFDataMode.Text));
         }

@@ -77,6 +77,15 @@ namespace FenriFen.Barcode.Tests
 		}
 
 		[Fact]
+		public void EmptyDataIsRefused()
+		{
+			foreach (MatrixBarcode type in new[] { MatrixBarcode.QRcode, MatrixBarcode.MicroQRcode, MatrixBarcode.DataMatrix })
+			{
+				Assert.Equal("Barcode Setting Error", Assert.ThrowsAny<Exception>(() => new Matrix { BarcodeType = type, Valid_Data = "" }.draw()).Message);
+			}
+		}
+
+		[Fact]
 		public void Gs1DataReadsAsGs1()
 		{
 			Matrix qr = Qr("(01)09501101530003(10)AB-12%(21)x");

@@ -69,7 +69,7 @@ namespace DataMatrixCoding
 
 		public override int[] validate(int[] srcValSeq)
 		{
-			return srcValSeq;
+			return srcValSeq.Length > 0 ? srcValSeq : null;
 		}
 
 		/// <summary>Data codewords of the smallest size from formatMode on (same shape) that holds the message, padded.</summary>
@@ -113,6 +113,19 @@ namespace DataMatrixCoding
 			if (writer.eci >= 0 && writer.eci != BarcodeConstants.ECI_DEFAULT)
 			{
 				head.AddRange(EciEncoder.getECICodewordSeq(writer.eci));
+			}
+			foreach (ControlItem item in userInput.getCtrlFuncMgr().getCtrlItems())
+			{
+				// Reader Programming (~rp), 05 Macro (~m5) and 06 Macro (~m6) are the symbol's first codeword.
+				int first = item.code - Gs1MessageEncoder.ENCODE_READER_PROG_VALUE;
+				if (first >= 0 && first <= 2)
+				{
+					if (item.position > 0)
+					{
+						return null;
+					}
+					head.Insert(0, first == 0 ? 234 : 235 + first);
+				}
 			}
 			List<int> cw = null;
 			int end = 0;

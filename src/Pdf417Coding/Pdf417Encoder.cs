@@ -152,18 +152,52 @@ namespace Pdf417Coding
 			return srcValSeq.Length > 0 && Array.TrueForAll(srcValSeq, v => v < 256) ? srcValSeq : null;
 		}
 
-		/// <summary>The ECI header, the compacted message in the data mode set, and the macro block aside.</summary>
+		/// <summary>
+		/// The ECI header, then the message compacted in the data mode set, part by part between the
+		/// ECIs given in it (~7nnnnnn), each ECI at its place; the macro block aside.
+		/// </summary>
 		public override int[] convertCodeword(Gs1MessageEncoder userInput)
 		{
-			int[] msg = userInput.getValidMsgValSeq(true);
+			int[] all = userInput.getValidMsgValSeq(true);
+			ControlFunctionManager ctrl = userInput.getCtrlFuncMgr();
 			List<int> cw = new List<int>();
-			int eci = writer.eci;
-			if (eci >= 0 && eci != BarcodeConstants.ECI_DEFAULT)
+			if (writer.eci >= 0 && writer.eci != BarcodeConstants.ECI_DEFAULT)
 			{
-				cw.AddRange(eci < 900 ? new[] { 927, eci } : eci < 810900 ? new[] { 926, eci / 900 - 1, eci % 900 }
-					: eci < 811800 ? new[] { 925, eci - 810900 } : null);
+				cw.AddRange(eciCodewords(writer.eci));
 			}
 			int mode = 0;
+			for (int from = 0, to; from < all.Length; from = to)
+			{
+				EciControlItem eci = ctrl.getECICtrlItem(from);
+				if (eci != null)
+				{
+					cw.AddRange(eciCodewords(eci.getValue()));
+					mode = 0;
+				}
+				for (to = from + 1; to < all.Length && ctrl.getECICtrlItem(to) == null; to++)
+				{
+				}
+				int[] msg = new int[to - from];
+				Array.Copy(all, from, msg, 0, msg.Length);
+				if (!compact(msg, cw, ref mode))
+				{
+					return null;
+				}
+			}
+			macro = writer.structuredAppend ? macroBlock() : new int[0];
+			return cw.ToArray();
+		}
+
+		/// <summary>The ECI codewords of value eci: 927 below 900, 926 below 810900, 925 below 811800.</summary>
+		private static int[] eciCodewords(int eci)
+		{
+			return eci < 900 ? new[] { 927, eci } : eci < 810900 ? new[] { 926, eci / 900 - 1, eci % 900 }
+				: eci < 811800 ? new[] { 925, eci - 810900 } : null;
+		}
+
+		/// <summary>Compacts msg in the data mode set onto cw, false when that mode can't hold it.</summary>
+		private bool compact(int[] msg, List<int> cw, ref int mode)
+		{
 			for (int i = 0; i < msg.Length;)
 			{
 				int d = digits(msg, i), t = text(msg, i), n;
@@ -172,7 +206,7 @@ namespace Pdf417Coding
 					n = writer.dataMode == 3 ? msg.Length : d;
 					if (d < n)
 					{
-						return null;
+						return false;
 					}
 					cw.Add(NUMERIC);
 					numeric(msg, i, n, cw);
@@ -183,7 +217,7 @@ namespace Pdf417Coding
 					n = writer.dataMode == 1 ? msg.Length : t;
 					if (writer.dataMode == 1 && !Array.TrueForAll(msg, isText))
 					{
-						return null;
+						return false;
 					}
 					if (mode != TEXT)
 					{
@@ -207,8 +241,7 @@ namespace Pdf417Coding
 				}
 				i += n;
 			}
-			macro = writer.structuredAppend ? macroBlock() : new int[0];
-			return cw.ToArray();
+			return true;
 		}
 
 		/// <summary>Digits in a row from position i.</summary>

@@ -36,7 +36,7 @@ namespace QrCode
 
 		public override int[] validate(int[] srcValSeq)
 		{
-			return srcValSeq;
+			return srcValSeq.Length > 0 ? srcValSeq : null;
 		}
 
 		public override int[] convertCodeword(Gs1MessageEncoder userInput)
