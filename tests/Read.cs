@@ -4,6 +4,9 @@ using System.Text;
 using ZXing;
 using ZXing.Common;
 
+// libgdiplus measures fonts through Pango, which is not safe on two threads at once.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace FenriFen.Barcode.Tests
 {
     /// <summary>Reads what the library draws: ZXing's decoders, and the bars of one pixel row.</summary>
