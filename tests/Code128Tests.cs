@@ -50,7 +50,7 @@ namespace FenriFen.Barcode.Tests
         [Fact]
         public void InvalidDataFails()
         {
-            foreach (string data in new[] { "(01)123", "0109501101530003", "(10)\u00e9" })
+            foreach (string data in new[] { "(01)123", "0109501101530003", "(10)\u00e9", "(01)09501101530003(10" })
             {
                 Assert.Null(new Linear { BarcodeType = LinearBarcode.GS1_128, Valid_Data = data }.drawToBytes());
             }

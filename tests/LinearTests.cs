@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using FenriFen.Barcode.Control;
 using Xunit;
 using ZXing;
@@ -43,6 +44,23 @@ namespace FenriFen.Barcode.Tests
             Bitmap image = linear.draw();
             // Start 1111, the pair 1 and 2 as 2112111122 (wide = 2 narrow), stop 211: 5 pixels a module.
             Assert.Equal("11112112111122211", Read.Runs(image, image.Height / 2, 5));
+        }
+
+        [Fact]
+        public void AutoResizeFillsTheBarcodeWidth()
+        {
+            Bitmap upca = new Linear { BarcodeType = LinearBarcode.UPCA, Valid_Data = "03600029145", Barcode_Width = 400, Auto_Resize = true }.draw();
+            Assert.Equal(400, upca.Width);
+            Assert.Equal("036000291452", Read.Text(upca, BarcodeFormat.UPC_A));
+            // The digits outside the guard bars reach both edges.
+            Assert.Contains(Enumerable.Range(0, upca.Height), y => Enumerable.Range(0, 3).Any(x => Read.Dark(upca, x, y)));
+            Assert.Contains(Enumerable.Range(0, upca.Height), y => Enumerable.Range(397, 3).Any(x => Read.Dark(upca, x, y)));
+            // Without bearer bars the bars run from the first column to the last.
+            Bitmap code39 = new Linear { BarcodeType = LinearBarcode.Code39, Valid_Data = "AB12", Barcode_Width = 400, Auto_Resize = true, Display_Text = false }.draw();
+            Assert.True(code39.Width == 400 && Read.Dark(code39, 0, 30) && Read.Dark(code39, 399, 30));
+            Bitmap itf14 = new Linear { BarcodeType = LinearBarcode.ITF14, Valid_Data = "1234567890123", Barcode_Width = 400, Auto_Resize = true }.draw();
+            Assert.True(itf14.Width == 400 && Read.Dark(itf14, 0, 30) && Read.Dark(itf14, 399, 30));
+            Assert.Equal("12345678901231", Read.Text(itf14, BarcodeFormat.ITF));
         }
 
         [Fact]

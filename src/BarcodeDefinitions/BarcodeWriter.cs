@@ -372,32 +372,6 @@ namespace BarcodeDefinitions
 			float width = symbol.supplement != null ? supplementLeft + rowWidth(symbology, symbol.supplement, x) : mainWidth;
 			float quiet = bearerBar > 0 ? 10 * x : 0;
 			float barcodeWidthPx = px(barcodeWidth);
-			if (autoResizing && barcodeWidthPx > 0 && width > 0)
-			{
-				// The module grows or shrinks so that the symbol fills the width between the margins.
-				float fit = (barcodeWidthPx - left - right - 2 * (quiet + bearerBarVert * x)) / (width + 2 * quiet + 2 * bearerBarVert * x);
-				x *= fit;
-				quiet *= fit;
-				mainWidth *= fit;
-				supplementLeft *= fit;
-				width *= fit;
-			}
-			BearerBar bearer = bearerFrame(x);
-			float bearerV = bearer.leftWidth;
-			float bearerH = bearer.topWidth;
-
-			float barsHeight = 0;
-			if (symbol.matrix)
-			{
-				foreach (BarElement[] row in symbol.rows)
-				{
-					barsHeight += matrixRowHeight(row, x, height);
-				}
-			}
-			else
-			{
-				barsHeight = rowDepth(symbol.rows[0]) * height;
-			}
 
 			// The text is measured at the resolution it is drawn at.
 			Bitmap scratch = new Bitmap(1, 1);
@@ -408,32 +382,89 @@ namespace BarcodeDefinitions
 				Font font = textFont ?? SystemFonts.DefaultFont;
 				float textHeight = font.GetHeight(measure);
 				float textGap = px(textMargin);
-
-				// Places relative to the top left corner of the bars; the frame of bearer bars
-				// stands around the bars and their quiet zones.
-				float frame = quiet + bearerV;
-				List<RectangleF> places = new List<RectangleF>();
-				float minX = -frame, maxX = width + frame, minY = -bearerH, maxY = barsHeight + bearerH;
-				foreach (TextPlacement text in symbol.text ?? new TextPlacement[0])
+				BearerBar bearer;
+				float bearerV, bearerH, barsHeight, minX, maxX, minY, maxY;
+				List<RectangleF> places;
+				for (int pass = 0; ; pass++)
 				{
-					if (string.IsNullOrEmpty(text.textStr))
+					bearer = bearerFrame(x);
+					bearerV = bearer.leftWidth;
+					bearerH = bearer.topWidth;
+
+					barsHeight = 0;
+					if (symbol.matrix)
 					{
-						places.Add(RectangleF.Empty);
-						continue;
+						foreach (BarElement[] row in symbol.rows)
+						{
+							barsHeight += matrixRowHeight(row, x, height);
+						}
 					}
-					float textWidth = measure.MeasureString(text.textStr, font).Width;
-					float from = text.supplement ? supplementLeft : 0;
-					float start = float.IsNaN(text.startModule) ? from : from + text.startModule * x;
-					float end = float.IsNaN(text.endModule) ? (text.supplement ? width : mainWidth) : from + text.endModule * x;
-					float textY = text.above
-						? (text.supplement ? (1 - supHeight) * height : 0) - textGap - text.distanceY - textHeight
-						: (symbol.matrix ? barsHeight : height) + bearerH + textGap + text.distanceY;
-					RectangleF place = new RectangleF((start + end - textWidth) / 2, textY, textWidth, textHeight);
-					places.Add(place);
-					minX = Math.Min(minX, place.Left);
-					maxX = Math.Max(maxX, place.Right);
-					minY = Math.Min(minY, place.Top);
-					maxY = Math.Max(maxY, place.Bottom);
+					else
+					{
+						barsHeight = rowDepth(symbol.rows[0]) * height;
+					}
+
+					// Places relative to the top left corner of the bars; the frame of bearer bars
+					// stands around the bars and their quiet zones.
+					float frame = quiet + bearerV;
+					places = new List<RectangleF>();
+					minX = -frame;
+					maxX = width + frame;
+					minY = -bearerH;
+					maxY = barsHeight + bearerH;
+					foreach (TextPlacement text in symbol.text ?? new TextPlacement[0])
+					{
+						if (string.IsNullOrEmpty(text.textStr))
+						{
+							places.Add(RectangleF.Empty);
+							continue;
+						}
+						float textWidth = measure.MeasureString(text.textStr, font).Width;
+						float from = text.supplement ? supplementLeft : 0;
+						float start = float.IsNaN(text.startModule) ? from : from + text.startModule * x;
+						float end = float.IsNaN(text.endModule) ? (text.supplement ? width : mainWidth) : from + text.endModule * x;
+						float textY = text.above
+							? (text.supplement ? (1 - supHeight) * height : 0) - textGap - text.distanceY - textHeight
+							: (symbol.matrix ? barsHeight : height) + bearerH + textGap + text.distanceY;
+						RectangleF place = new RectangleF((start + end - textWidth) / 2, textY, textWidth, textHeight);
+						places.Add(place);
+						minX = Math.Min(minX, place.Left);
+						maxX = Math.Max(maxX, place.Right);
+						minY = Math.Min(minY, place.Top);
+						maxY = Math.Max(maxY, place.Bottom);
+					}
+					if (!autoResizing || barcodeWidthPx <= 0 || width <= 0 || pass == 2)
+					{
+						break;
+					}
+					// Auto_Resize: the largest module at which everything fits between the margins. Each
+					// right edge against each left edge is a line in the scale: the frame's, whose bearer
+					// bars stay as they are, and each text's, whose centre scales and width does not.
+					List<PointF> rights = new List<PointF> { new PointF(width + quiet, bearerV) }, lefts = new List<PointF> { new PointF(-quiet, -bearerV) };
+					foreach (RectangleF place in places)
+					{
+						if (place != RectangleF.Empty)
+						{
+							rights.Add(new PointF(place.X + place.Width / 2, place.Width / 2));
+							lefts.Add(new PointF(place.X + place.Width / 2, -place.Width / 2));
+						}
+					}
+					float fit = float.MaxValue;
+					foreach (PointF r in rights)
+					{
+						foreach (PointF l in lefts)
+						{
+							if (r.X > l.X)
+							{
+								fit = Math.Min(fit, (barcodeWidthPx - left - right - r.Y + l.Y) / (r.X - l.X));
+							}
+						}
+					}
+					x *= fit;
+					quiet *= fit;
+					mainWidth *= fit;
+					supplementLeft *= fit;
+					width *= fit;
 				}
 
 				float imageWidth = left + (maxX - minX) + right;

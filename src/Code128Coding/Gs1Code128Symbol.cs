@@ -16,9 +16,11 @@ namespace Code128Coding {
             MIN_SYMBOL_STRING_LENGTH = BarcodeDefinitions.BarcodeConstants.EAN128;
         }
 
+        /// <summary>The AI markers written back in parentheses go to Gs1Parser, but data left inside "(..." goes as it is, unclosed.</summary>
         public override int[] validate(int[] srcValSeq) {
             int[] validSeq = base.validate(srcValSeq);
-            return validSeq != null && Gs1Parsing.Gs1Parser.parseStringToGS1Message(withParentheses(validSeq)) != null ? validSeq : null;
+            bool open = writer.data.LastIndexOf('(') > writer.data.LastIndexOf(')');
+            return validSeq != null && (open ? Gs1Parsing.Gs1Parser.parseStringToGS1Message(writer.data) : Gs1Parsing.Gs1Parser.parseStringToGS1Message(withParentheses(validSeq))) != null ? validSeq : null;
         }
 
         /// <summary>Drops the AI markers that follow a field of predefined length: only the others become FNC1.</summary>
