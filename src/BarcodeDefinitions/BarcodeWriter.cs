@@ -385,6 +385,8 @@ namespace BarcodeDefinitions
 				BearerBar bearer;
 				float bearerV, bearerH, barsHeight, minX, maxX, minY, maxY;
 				List<RectangleF> places;
+				// Laid out at the module; with Auto_Resize again at the module fitted, twice, as the
+				// second fit takes in the bearer bars' whole-pixel width at the first.
 				for (int pass = 0; ; pass++)
 				{
 					bearer = bearerFrame(x);
