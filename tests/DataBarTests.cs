@@ -35,6 +35,9 @@ namespace FenriFen.Barcode.Tests
             // zint -b 30 --dump, from the first bar.
             Assert.Equal("132223212111123112111121122112121123213222211", Read.Runs(image, image.Height / 2, 1));
             Assert.ThrowsAny<System.Exception>(() => Writer(51, "2501234567890").renderBarcode());
+            // Check value 88, the last of the table.
+            image = Writer(51, "1000000467221").renderBarcode();
+            Assert.Equal("122131211221251211111112212113111231123212311", Read.Runs(image, image.Height / 2, 1));
         }
 
         [Fact]

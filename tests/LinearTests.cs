@@ -88,16 +88,8 @@ namespace FenriFen.Barcode.Tests
         public void TheControlPaintsTheSymbolAndTakesItsSize()
         {
             LinearWinForm control = new LinearWinForm { BarcodeType = LinearBarcode.Interleaved2of5, Valid_Data = "123456", Left_Margin = 10, Right_Margin = 10 };
-            using (Bitmap image = new Bitmap(300, 200))
-            {
-                using (Graphics g = Graphics.FromImage(image))
-                {
-                    g.Clear(Color.White);
-                    control.drawToGraphics(g);
-                }
-                Assert.Equal("123456", Read.Text(image, BarcodeFormat.ITF));
-                Assert.True(control.Width < 300 && control.Width > 60 && control.Height > 60);
-            }
+            Assert.Equal("123456", Read.Text(Read.Paint(control.drawToGraphics), BarcodeFormat.ITF));
+            Assert.True(control.Width < 300 && control.Width > 60 && control.Height > 60);
         }
 
         private const string ZintIdentcode = "1111311311113331311311133113331111131111333111311333113113131131311";

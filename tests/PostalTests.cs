@@ -48,6 +48,11 @@ namespace FenriFen.Barcode.Tests
             Assert.Equal("01234567094987654321", Read.Text(image, BarcodeFormat.IMB));
             Assert.Equal(ZintImb, States(image));
             Assert.Equal("0123456709498765432101234567891", Read.Text(Draw(LinearBarcode.Intelligentmail, "0123456709498765432101234567891"), BarcodeFormat.IMB));
+            // The value's arithmetic carries out of the low limb, into the top one and borrows back.
+            Arithmetic.BigNumber big = new Arithmetic.BigNumber("100000000000000000000000000000000000");
+            Assert.Equal("0x0013426172C74D822B878FE800000000", big.toString());
+            Assert.Equal(new Arithmetic.BigNumber(65536).toString(), new Arithmetic.BigNumber("65536").toString());
+            Assert.Equal(new Arithmetic.BigNumber(0).toString(), Arithmetic.BigNumber.sub(big, big).toString());
         }
 
         [Fact]

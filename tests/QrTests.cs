@@ -25,6 +25,14 @@ namespace FenriFen.Barcode.Tests
 		}
 
 		[Fact]
+		public void TheControlPaintsTheSymbolAndTakesItsSize()
+		{
+			MatrixWinForm control = new MatrixWinForm();
+			Assert.Equal("012345", Read.Text(Read.Paint(control.drawToGraphics), BarcodeFormat.QR_CODE));
+			Assert.True(control.Width < 300 && control.Width > 20 && control.Width == control.Height);
+		}
+
+		[Fact]
 		public void QrReadsBackAtEveryLevel()
 		{
 			string text600 = string.Concat(Enumerable.Repeat("Lorem ipsum 12345, DOLOR sit; ", 20)).Substring(0, 600);

@@ -87,5 +87,18 @@ namespace FenriFen.Barcode.Tests
         {
             return image.GetPixel(x, y).GetBrightness() < 0.5f;
         }
+
+        /// <summary>A control's drawToGraphics onto a white 300x300 image; the Graphics stays the caller's to use.</summary>
+        public static Bitmap Paint(System.Action<Graphics> draw)
+        {
+            Bitmap image = new Bitmap(300, 300);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                draw(g);
+                Xunit.Assert.Equal(GraphicsUnit.Pixel, g.PageUnit);
+            }
+            return image;
+        }
     }
 }

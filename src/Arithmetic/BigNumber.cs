@@ -136,7 +136,7 @@ namespace Arithmetic
                     // Horner's rule: value = value * 10 + digit. Example "42": 0*10 + 4 = 4, then
                     // 4*10 + 2 = 42.
                     carry = mul(carry, temp);
-                    carry.words[WordCount - 1] += g[i] - '0';
+                    carry = add(carry, new BigNumber(g[i] - '0'));
                 }
 
                 for (var i = 0; i < WordCount; i++)
@@ -285,7 +285,7 @@ namespace Arithmetic
                 down_var = c >= 0 ? 0 : 1;
             }
 
-            c = num1.words[0] + num2.words[0] - down_var;
+            c = num1.words[0] - num2.words[0] - down_var;
             sub.words[0] = c >= 0 ? c : c + 65536; // 0x10000
 
             return sub;
@@ -346,8 +346,10 @@ namespace Arithmetic
                             {
                                 return new BigNumber();
                             }
-
-                            temp.words[i + j - WordCount] = (mulval >> 16) & 0xFFFF;
+                            if (i + j >= WordCount)
+                            {
+                                temp.words[i + j - WordCount] = (mulval >> 16) & 0xFFFF;
+                            }
 
                             mul = add(mul, temp);
                         }

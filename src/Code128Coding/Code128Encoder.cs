@@ -243,7 +243,7 @@ namespace Code128Coding {
             } else if (isPrecededByFNC1) {
                 if (inputSymbolCharSeq.Length >= 5 && Code128Encoder.isDigitRun(inputSymbolCharSeq, 1, 5)) {
                     return Code128Encoder.START_C_CHAR_SET;
-                } else if (Code128Encoder.isAsciiControlChar(inputSymbolCharSeq[1]) && Code128Encoder.isAsciiLoLetter(inputSymbolCharSeq[2])) {
+                } else if (inputSymbolCharSeq.Length > 2 && Code128Encoder.isAsciiControlChar(inputSymbolCharSeq[1]) && Code128Encoder.isAsciiLoLetter(inputSymbolCharSeq[2])) {
                     return Code128Encoder.START_A_CHAR_SET;
                 }
             } else {

@@ -282,8 +282,8 @@ namespace Numeric13Coding
 		}
 
 		/// <summary>
-		/// A source value of 1 becomes element type 0 and anything else becomes type 1, which means
-		/// LINKED_SEGMENT renders like a dark bar. Returns the next free position.
+		/// A source value of 1 becomes element type 0 (drawn dark) and anything else becomes type 1
+		/// (drawn light), so LINKED_SEGMENT renders like BAR_DARK. Returns the next free position.
 		/// </summary>
 		private int insertPattern(BarElement[] toBits, int position, int[] fromBits, bool rowHeightMultiple)
 		{

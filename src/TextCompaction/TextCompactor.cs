@@ -93,8 +93,8 @@ namespace TextCompaction
 		public static int[] convert(int[] srcStream, int offset, int dataLen)
 		{
 			// Each input character can emit at most two switch codes plus itself, so three slots
-			// per character cannot overflow.
-			int[] codewordSeq = new int[dataLen * 3];
+			// per character and one for the pad cannot overflow.
+			int[] codewordSeq = new int[dataLen * 3 + 1];
 			int index = 0;
 
 			int mode = MODE_UPPER; /* Default mode */

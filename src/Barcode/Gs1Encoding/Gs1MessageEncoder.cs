@@ -376,9 +376,7 @@ namespace Barcode.Gs1Encoding
 						aiCode = 1704199;
 						break;
 					}
-					// Records the raw text position i, unlike the tilde branch, which records the
-					// output index count.
-					ctrlFuncMgr.addCtrlItem(aiCode, 0, i);
+					ctrlFuncMgr.addCtrlItem(aiCode, 0, count);
 					if (count != 0)
 					{
 						values[count++] = aiCode;
@@ -450,7 +448,7 @@ namespace Barcode.Gs1Encoding
 					{
 						int[] sjisItem = new int[3]
 						{
-							1,
+							2,
 							2754560,
 							value
 						};

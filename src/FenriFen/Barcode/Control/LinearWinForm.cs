@@ -194,12 +194,6 @@ namespace FenriFen.Barcode.Control {
             barcodeObj.Resolution = (int) graphics.DpiX;
             barcodeObj.drawToGraphics(graphics);
             barcodeObj.Resolution = temp;
-            // This disposes the Graphics passed in, including the one given by OnPaint, so callers
-            // must not use it afterwards.
-            if (graphics != null) {
-                graphics.Dispose();
-                graphics = null;
-            }
             // The control resizes itself to the generated image, with width and height swapped at
             // 90 and 270 degrees. Setting the size during paint can trigger another paint.
             if (this.Rotate == Rotate.Rotate0 || this.Rotate == Rotate.Rotate180) {

@@ -183,14 +183,6 @@ namespace FenriFen.Barcode.Control
 			this.matrix.drawToGraphics(graphics);
 			this.matrix.Resolution=ni;
 
-			// The Graphics passed in is disposed here, so callers must not use it after this call
-			// returns.
-			if (graphics != null)
-			{
-				graphics.Dispose();
-				graphics = null;
-			}
-
 			// For 0° and 180° the control takes the image's width and height as they are.
 			if ((this.Rotate == Rotate.Rotate0) || (this.Rotate == Rotate.Rotate180))
 			{
