@@ -90,6 +90,12 @@ namespace FenriFen.Barcode.Tests
             LinearWinForm control = new LinearWinForm { BarcodeType = LinearBarcode.Interleaved2of5, Valid_Data = "123456", Left_Margin = 10, Right_Margin = 10 };
             Assert.Equal("123456", Read.Text(Read.Paint(control.drawToGraphics), BarcodeFormat.ITF));
             Assert.True(control.Width < 300 && control.Width > 60 && control.Height > 60);
+            // Lengths in centimetres are taken as such from the first paint on.
+            control = new LinearWinForm { UOM = UnitOfMeasure.CM, Left_Margin = 1, Width_X = 0.05f, Height_Y = 1 };
+            Read.Paint(control.drawToGraphics);
+            Size first = control.Size;
+            Read.Paint(control.drawToGraphics);
+            Assert.Equal(control.Size, first);
         }
 
         private const string ZintIdentcode = "1111311311113331311311133113331111131111333111311333113113131131311";

@@ -30,6 +30,12 @@ namespace FenriFen.Barcode.Tests
 			MatrixWinForm control = new MatrixWinForm();
 			Assert.Equal("012345", Read.Text(Read.Paint(control.drawToGraphics), BarcodeFormat.QR_CODE));
 			Assert.True(control.Width < 300 && control.Width > 20 && control.Width == control.Height);
+			// Lengths in centimetres are taken as such from the first paint on.
+			control = new MatrixWinForm { UOM = UnitOfMeasure.CM, Left_Margin = 1, Width_X = 0.1f };
+			Read.Paint(control.drawToGraphics);
+			int first = control.Width;
+			Read.Paint(control.drawToGraphics);
+			Assert.Equal(control.Width, first);
 		}
 
 		[Fact]

@@ -144,6 +144,8 @@ namespace FenriFen.Barcode.Control {
         /// changes made through the properties take effect on the next draw.
         /// </summary>
         private void setupBarcodeGeneration() {
+            // The unit goes first: changing it converts the lengths already set.
+            barcodeObj.UOM = uom;
             barcodeObj.Add_Checksum = add_Checksum;
             barcodeObj.Auto_Resize = auto_Resize;
             barcodeObj.Back_Color = back_Color;
@@ -177,7 +179,6 @@ namespace FenriFen.Barcode.Control {
             barcodeObj.Text_Font = text_Font;
             barcodeObj.Text_Margin = text_Margin;
             barcodeObj.Top_Margin = top_Margin;
-            barcodeObj.UOM = uom;
             barcodeObj.Valid_Data = valid_Data;
             barcodeObj.Width_X = width_X;
         }

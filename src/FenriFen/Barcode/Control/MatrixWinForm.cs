@@ -126,6 +126,8 @@ namespace FenriFen.Barcode.Control
 		/// </summary>
 		private void applySettings()
 		{
+			// The unit goes first: changing it converts the lengths already set.
+			this.matrix.UOM = this.uom;
 			this.matrix.Auto_Resize = this.autoResize;
 			this.matrix.Back_Color = this.backColor;
 			this.matrix.Bar_Alignment = this.barAlignment;
@@ -155,7 +157,6 @@ namespace FenriFen.Barcode.Control
 			this.matrix.Symbol_Index = this.symbolIndex;
 			this.matrix.Top_Margin = this.topMargin;
 			this.matrix.Truncated = this.truncated;
-			this.matrix.UOM = this.uom;
 			this.matrix.Valid_Data = this.validData;
 			this.matrix.Version_microPDF417 = this.microPdfVersion;
 			this.matrix.Version_MicroQRcode = this.microQrVersion;
