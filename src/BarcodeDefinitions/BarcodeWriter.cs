@@ -16,7 +16,7 @@ namespace BarcodeDefinitions
 	internal class BarcodeWriter
 	{
 		/// <summary>The symbology class of each type code (BarcodeConstants).</summary>
-		private static readonly Dictionary<int, Func<aa.StackedBase>> symbologies = new Dictionary<int, Func<aa.StackedBase>>
+		private static readonly Dictionary<int, Func<Barcodes.StackedBase>> symbologies = new Dictionary<int, Func<Barcodes.StackedBase>>
 		{
 			{ BarcodeConstants.INTERLEAVED25, () => new Barcodes.Numeric.WeightedDigitEncoder() },
 			{ BarcodeConstants.IDENTCODE, () => new Barcodes.Numeric.ElevenDigitEncoder() },
@@ -231,7 +231,7 @@ namespace BarcodeDefinitions
 		/// <summary>What the symbology gives for the message: its rows of bars and its text.</summary>
 		private class Symbol
 		{
-			public aa.StackedBase symbology;
+			public Barcodes.StackedBase symbology;
 			public BarElement[][] rows;
 			public BarElement[] supplement;
 			public TextPlacement[] text;
@@ -240,13 +240,13 @@ namespace BarcodeDefinitions
 
 		private Symbol encode()
 		{
-			Func<aa.StackedBase> create;
+			Func<Barcodes.StackedBase> create;
 			if (!symbologies.TryGetValue(type, out create))
 			{
 				throw new ArgumentException("No symbology for type " + type);
 			}
 			Symbol symbol = new Symbol();
-			aa.StackedBase symbology = create();
+			Barcodes.StackedBase symbology = create();
 			symbology.writer = this;
 			symbol.symbology = symbology;
 
@@ -268,7 +268,7 @@ namespace BarcodeDefinitions
 			{
 				throw new ArgumentException("Invalid data");
 			}
-			bool hasChecksum = symbology.MANDATORY_CHECKSUM || addCheckSum && symbology.MOD_10_CHECK;
+			bool hasChecksum = symbology.MANDATORY_CHECKSUM || addCheckSum && symbology.OPTIONAL_CHECKSUM;
 			if (hasChecksum)
 			{
 				codewords = symbology.appendCheckSum(codewords);
@@ -311,7 +311,7 @@ namespace BarcodeDefinitions
 			return value;
 		}
 
-		private float elementWidth(aa.StackedBase symbology, BarElement element, float x)
+		private float elementWidth(Barcodes.StackedBase symbology, BarElement element, float x)
 		{
 			if (element.interval)
 			{
@@ -319,12 +319,12 @@ namespace BarcodeDefinitions
 			}
 			if (symbology.TWO_WIDTH_ELEMENTS && element.moduleWidth > 1)
 			{
-				return (symbology.em > 0 ? symbology.em : N) * x;
+				return (symbology.FIXED_ELEMENT_RATIO > 0 ? symbology.FIXED_ELEMENT_RATIO : N) * x;
 			}
 			return element.moduleWidth * x;
 		}
 
-		private float rowWidth(aa.StackedBase symbology, BarElement[] row, float x)
+		private float rowWidth(Barcodes.StackedBase symbology, BarElement[] row, float x)
 		{
 			float width = 0;
 			foreach (BarElement element in row)
@@ -358,7 +358,7 @@ namespace BarcodeDefinitions
 
 		private Bitmap draw(Symbol symbol)
 		{
-			aa.StackedBase symbology = symbol.symbology;
+			Barcodes.StackedBase symbology = symbol.symbology;
 			float x = px(barWidth);
 			float height = px(barHeight);
 			float left = px(leftMargin), right = px(rightMargin), top = px(topMargin), bottom = px(bottomMargin);
@@ -553,7 +553,7 @@ namespace BarcodeDefinitions
 		/// Draws the dark elements of a row. In a single row an element's height and offset are
 		/// fractions of the bar height; in a row of a matrix every element fills the row.
 		/// </summary>
-		private void drawRow(Graphics g, Brush bars, aa.StackedBase symbology, BarElement[] row, float left, float top, float x, float height, bool single)
+		private void drawRow(Graphics g, Brush bars, Barcodes.StackedBase symbology, BarElement[] row, float left, float top, float x, float height, bool single)
 		{
 			float position = left;
 			foreach (BarElement element in row)

@@ -13,7 +13,7 @@ namespace Code128Coding {
         private const string PREDEFINED_LENGTH_AI = "00 01 02 03 04 11 12 13 14 15 16 17 18 19 20 31 32 33 34 35 36 41";
 
         public Gs1Code128Symbol() {
-            MIN_SYMBOL_STRING_LENGTH = BarcodeDefinitions.BarcodeConstants.EAN128;
+            SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.EAN128;
         }
 
         /// <summary>The AI markers written back in parentheses go to Gs1Parser, but data left inside "(..." goes as it is, unclosed.</summary>

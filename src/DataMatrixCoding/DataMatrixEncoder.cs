@@ -12,7 +12,7 @@ namespace DataMatrixCoding
 	/// (Auto takes the shortest), padded to the smallest size of the set shape that holds it,
 	/// Reed-Solomon blocks interleaved, and the modules placed in the data regions.
 	/// </summary>
-	internal class DataMatrixEncoder : aa.StackedBase
+	internal class DataMatrixEncoder : Barcodes.StackedBase
 	{
 		/// <summary>Each size of DMFormatMode: rows, columns, data region rows and columns, error codewords per block, blocks.</summary>
 		private static readonly int[] Sizes =
@@ -57,8 +57,8 @@ namespace DataMatrixCoding
 
 		public DataMatrixEncoder()
 		{
-			MIN_SYMBOL_STRING_LENGTH = BarcodeConstants.DATAMATRIX;
-			MOD_10_CHECK = false;
+			SYMBOLOGY_TYPE = BarcodeConstants.DATAMATRIX;
+			OPTIONAL_CHECKSUM = false;
 			MANDATORY_CHECKSUM = true;
 		}
 

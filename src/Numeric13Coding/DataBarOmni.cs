@@ -7,7 +7,7 @@ namespace Numeric13Coding
 	/// GS1 DataBar Omnidirectional of a GTIN: the 13 digits before its check digit in two outside and
 	/// two inside characters, between finder patterns that carry their mod-79 checksum.
 	/// </summary>
-	internal class DataBarOmni : aa.StackedBase
+	internal class DataBarOmni : Barcodes.StackedBase
 	{
 		/// <summary>Groups of the outside characters (16 modules): {first value, odd modules, widest odd, T even}.</summary>
 		private static int[][] outside = { new[] { 0, 12, 8, 1 }, new[] { 161, 10, 6, 10 }, new[] { 961, 8, 4, 34 }, new[] { 2015, 6, 3, 70 }, new[] { 2715, 4, 1, 126 } };
@@ -20,8 +20,8 @@ namespace Numeric13Coding
 
 		public DataBarOmni()
 		{
-			MIN_SYMBOL_STRING_LENGTH = BarcodeDefinitions.BarcodeConstants.RSS14;
-			MOD_10_CHECK = false;
+			SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.RSS14;
+			OPTIONAL_CHECKSUM = false;
 		}
 
 		protected override bool validate(int aCharVal)

@@ -4,7 +4,7 @@ namespace Numeric13Coding {
     /// Lays out a single-row 13-digit symbol: a guard, the data element widths, then a guard, for
     /// 46 elements in all.
     /// </summary>
-    internal class Numeric13Symbol : aa.StackedBase {
+    internal class Numeric13Symbol : Barcodes.StackedBase {
         private static int dataLength = 13;
         private static int guardSpaceWidth = 1;
         private static int guardBarWidth = 1;
@@ -16,12 +16,12 @@ namespace Numeric13Coding {
         private bool compositeSymbolFlag;
 
         public Numeric13Symbol() {
-            MIN_SYMBOL_STRING_LENGTH = 51;
-            MOD_10_CHECK = false;
-            MAX_MSG_LENGTH_OF_CHARSET_A = aa.StackedBase.CHARSET_LENGTH_NONE;
-            MAX_MSG_LENGTH_OF_CHARSET_B = aa.StackedBase.CHARSET_LENGTH_ANY;
-            MAX_MSG_LENGTH_OF_CHARSET_C = aa.StackedBase.CHARSET_LENGTH_NONE;
-            MAX_MSG_LENGTH_OF_CHARSET_D = aa.StackedBase.CHARSET_LENGTH_ANY;
+            SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.RSSLIMITED;
+            OPTIONAL_CHECKSUM = false;
+            MAX_MSG_LENGTH_OF_CHARSET_A = Barcodes.StackedBase.CHARSET_LENGTH_NONE;
+            MAX_MSG_LENGTH_OF_CHARSET_B = Barcodes.StackedBase.CHARSET_LENGTH_ANY;
+            MAX_MSG_LENGTH_OF_CHARSET_C = Barcodes.StackedBase.CHARSET_LENGTH_NONE;
+            MAX_MSG_LENGTH_OF_CHARSET_D = Barcodes.StackedBase.CHARSET_LENGTH_ANY;
             MIN_MSG_LENGTH_OF_CHARSET_A = 0;
             MIN_MSG_LENGTH_OF_CHARSET_B = 0;
             compositeSymbolFlag = false;

@@ -9,7 +9,7 @@ namespace Numeric13Coding
 	/// Stacked layout: row i*4 holds segment i's bars, and the three rows between consecutive
 	/// segments are separator patterns.
 	/// </summary>
-	class StackedEncoder : aa.StackedBase
+	class StackedEncoder : Barcodes.StackedBase
 	{
 		private static int COLUMNS_COUNT = 17;
 		private static int LEFT_COLUMNS_COUNT = 15;
@@ -32,12 +32,12 @@ namespace Numeric13Coding
 
 		public StackedEncoder()
 		{
-			MIN_SYMBOL_STRING_LENGTH = 53;
-			MOD_10_CHECK = false;
-			MAX_MSG_LENGTH_OF_CHARSET_A = aa.StackedBase.CHARSET_LENGTH_NONE;
-			MAX_MSG_LENGTH_OF_CHARSET_B = aa.StackedBase.CHARSET_LENGTH_ANY;
-			MAX_MSG_LENGTH_OF_CHARSET_C = aa.StackedBase.CHARSET_LENGTH_NONE;
-			MAX_MSG_LENGTH_OF_CHARSET_D = aa.StackedBase.CHARSET_LENGTH_ANY;
+			SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.RSSEXPANDEDSTACKED;
+			OPTIONAL_CHECKSUM = false;
+			MAX_MSG_LENGTH_OF_CHARSET_A = Barcodes.StackedBase.CHARSET_LENGTH_NONE;
+			MAX_MSG_LENGTH_OF_CHARSET_B = Barcodes.StackedBase.CHARSET_LENGTH_ANY;
+			MAX_MSG_LENGTH_OF_CHARSET_C = Barcodes.StackedBase.CHARSET_LENGTH_NONE;
+			MAX_MSG_LENGTH_OF_CHARSET_D = Barcodes.StackedBase.CHARSET_LENGTH_ANY;
 			MIN_MSG_LENGTH_OF_CHARSET_A = 0;
 			MIN_MSG_LENGTH_OF_CHARSET_B = 0;
 

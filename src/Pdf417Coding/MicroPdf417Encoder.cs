@@ -29,7 +29,7 @@ namespace Pdf417Coding
 
 		public MicroPdf417Encoder()
 		{
-			MIN_SYMBOL_STRING_LENGTH = BarcodeConstants.MICROPDF417;
+			SYMBOLOGY_TYPE = BarcodeConstants.MICROPDF417;
 		}
 
 		private int value(int v, int field)

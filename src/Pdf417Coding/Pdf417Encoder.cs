@@ -12,7 +12,7 @@ namespace Pdf417Coding
 	/// numeric compaction), closed by Reed-Solomon check codewords over GF(929) and laid out in rows
 	/// of 17-module codewords between the start pattern, the row indicators and the stop pattern.
 	/// </summary>
-	internal class Pdf417Encoder : aa.StackedBase
+	internal class Pdf417Encoder : Barcodes.StackedBase
 	{
 		protected const int TEXT = 900, BYTE = 901, NUMERIC = 902, BYTE6 = 924, PAD = 900;
 
@@ -105,8 +105,8 @@ namespace Pdf417Coding
 
 		public Pdf417Encoder()
 		{
-			MIN_SYMBOL_STRING_LENGTH = BarcodeConstants.PDF417;
-			MOD_10_CHECK = false;
+			SYMBOLOGY_TYPE = BarcodeConstants.PDF417;
+			OPTIONAL_CHECKSUM = false;
 			MANDATORY_CHECKSUM = true;
 		}
 

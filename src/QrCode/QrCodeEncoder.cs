@@ -11,7 +11,7 @@ namespace QrCode
 	/// Kanji segments (Auto takes the shortest split) into the smallest version, from the one set,
 	/// that holds it; the matrix takes the mask that the standard's penalty rules pick.
 	/// </summary>
-	internal class QrCodeEncoder : aa.StackedBase
+	internal class QrCodeEncoder : Barcodes.StackedBase
 	{
 		private const string ALNUM = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ $%*+-./:";
 

@@ -9,7 +9,7 @@ namespace Sentinel
 	/// The EAN/UPC family with its supplements: the digits of the main symbol and the 2- or
 	/// 5-digit add-on.
 	/// </summary>
-	internal abstract class LengthSymbologyBase : aa.StackedBase
+	internal abstract class LengthSymbologyBase : Barcodes.StackedBase
 	{
 		/// <summary>Space, bar, space, bar widths of each digit in the odd set; the even set reads them backwards.</summary>
 		private const string DigitWidths = "3211222121221411113212311114131212133112";
@@ -41,7 +41,7 @@ namespace Sentinel
 		/// <summary>UPC-E, whose 8 digits are not an EAN-8's.</summary>
 		protected bool isUpcE()
 		{
-			return MIN_SYMBOL_STRING_LENGTH >= BarcodeConstants.UPCE && MIN_SYMBOL_STRING_LENGTH <= BarcodeConstants.UPCE_5;
+			return SYMBOLOGY_TYPE >= BarcodeConstants.UPCE && SYMBOLOGY_TYPE <= BarcodeConstants.UPCE_5;
 		}
 
 		/// <summary>The mod-10 check digit (weights 3 and 1 from the right); UPC-E's is its UPC-A's.</summary>

@@ -14,7 +14,7 @@ namespace Sentinel
 	{
 		public PrefixValidator()
 		{
-			this.MIN_SYMBOL_STRING_LENGTH = 16;
+			SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.ISSN_2;
 			this.ALLOW_FUNCTION_CHARACTER = true;
 		}
 
@@ -22,34 +22,34 @@ namespace Sentinel
 		{
 			// Function characters with code 0x2a0001 are first run through the GS1 filter, so the
 			// length check below sees the filtered sequence.
-			srcValSeq = Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, 0x2a0001);
+			srcValSeq = Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, Gs1MessageEncoder.ENCODE_SUPPLEMENTARY_MSG_2);
 
 			int[] funcCharSeq = null;
 
 			// A 12-value input with the separator at index 9 passes, and any other shape makes the
 			// method return null.
-			if (srcValSeq.Length == leadingLength + 1 + trailingLength && srcValSeq[leadingLength] == 0x2a0001)
+			if (srcValSeq.Length == leadingLength + 1 + trailingLength && srcValSeq[leadingLength] == Gs1MessageEncoder.ENCODE_SUPPLEMENTARY_MSG_2)
 			{
 				funcCharSeq = new int[leadingLength + 1 + trailingLength];
 				Array.Copy(srcValSeq, 0, funcCharSeq, 0, funcCharSeq.Length);
 			}
 
-			int[] appIden9999 = null;
+			int[] prefixed = null;
 
 			if (funcCharSeq != null)
 			{
 				// Example: 12 accepted values produce a 15-value result, with the three fixed
 				// values at indexes 0 to 2.
-				appIden9999 = new int[funcCharSeq.Length + 3];
+				prefixed = new int[funcCharSeq.Length + 3];
 
-				appIden9999[0] = 57;
-				appIden9999[1] = 55;
-				appIden9999[2] = 55;
+				prefixed[0] = 57;
+				prefixed[1] = 55;
+				prefixed[2] = 55;
 
-				Array.Copy(funcCharSeq, 0, appIden9999, 3, funcCharSeq.Length);
+				Array.Copy(funcCharSeq, 0, prefixed, 3, funcCharSeq.Length);
 			}
 
-			return appIden9999;
+			return prefixed;
 		}
 
 		public override BarElement[] translate(int[] codewordSeq, int index)

@@ -3,6 +3,7 @@ using System;
 namespace Sentinel
 {
     using Codewords;
+    using Barcode.Gs1Encoding;
     using BearerBars;
 
     /// <summary>
@@ -19,11 +20,11 @@ namespace Sentinel
 
         public SentinelCode(int type, int length, int supplementLength, string prefix)
         {
-            MIN_SYMBOL_STRING_LENGTH = type;
+            SYMBOLOGY_TYPE = type;
             ALLOW_FUNCTION_CHARACTER = supplementLength > 0;
             this.length = length;
             this.supplementLength = supplementLength;
-            marker = supplementLength == 2 ? 0x2A0001 : supplementLength == 5 ? 0x2A0002 : -1;
+            marker = supplementLength == 2 ? Gs1MessageEncoder.ENCODE_SUPPLEMENTARY_MSG_2 : supplementLength == 5 ? Gs1MessageEncoder.ENCODE_SUPPLEMENTARY_MSG_5 : -1;
             this.prefix = prefix;
         }
 
@@ -33,7 +34,7 @@ namespace Sentinel
         /// </summary>
         public sealed override int[] validate(int[] srcValSeq)
         {
-            srcValSeq = Barcode.Gs1Encoding.Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, marker);
+            srcValSeq = Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, marker);
 
             if (srcValSeq.Length != length + (marker < 0 ? 0 : 1 + supplementLength) || marker >= 0 && srcValSeq[length] != marker
                 || isUpcE() && srcValSeq[0] != '0' && srcValSeq[0] != '1')

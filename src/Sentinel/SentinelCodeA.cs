@@ -3,6 +3,7 @@ using System;
 namespace Sentinel
 {
     using Codewords;
+    using Barcode.Gs1Encoding;
     using BearerBars;
 
 	/// <summary>
@@ -15,7 +16,7 @@ namespace Sentinel
 
 		public SentinelCodeA()
 		{
-			MIN_SYMBOL_STRING_LENGTH = 8;
+			SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.EAN8_2;
 			ALLOW_FUNCTION_CHARACTER  = true;
 		}
 
@@ -25,10 +26,10 @@ namespace Sentinel
 		/// </summary>
 		public sealed override int[] validate(int[] srcValSeq)
 		{
-            srcValSeq = Barcode.Gs1Encoding.Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, 0x2A0001);
+            srcValSeq = Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, Gs1MessageEncoder.ENCODE_SUPPLEMENTARY_MSG_2);
 
 			int[] destValSeq = null;
-			if( srcValSeq.Length == (FUNCTION_CHARACTER_LENGTH) && srcValSeq[FUNCTION_CHARACTER_LENGTH_BEFORE_CHECKSUM] == 0x2A0001)
+			if( srcValSeq.Length == (FUNCTION_CHARACTER_LENGTH) && srcValSeq[FUNCTION_CHARACTER_LENGTH_BEFORE_CHECKSUM] == Gs1MessageEncoder.ENCODE_SUPPLEMENTARY_MSG_2)
 			{
 				destValSeq = new int[FUNCTION_CHARACTER_LENGTH];
 				Array.Copy(srcValSeq, 0, destValSeq, 0, destValSeq.Length);

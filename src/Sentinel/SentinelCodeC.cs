@@ -3,6 +3,7 @@ using System;
 namespace Sentinel
 {    
     using Codewords;
+    using Barcode.Gs1Encoding;
     using BearerBars;
 
     /// <summary>
@@ -15,7 +16,7 @@ namespace Sentinel
 
         public SentinelCodeC()
         {
-            MIN_SYMBOL_STRING_LENGTH = 12;
+            SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.EAN13_5;
             ALLOW_FUNCTION_CHARACTER = true;
         }
 
@@ -25,10 +26,10 @@ namespace Sentinel
         /// </summary>
         public sealed override int[] validate(int[] srcValSeq)
         {
-            srcValSeq = Barcode.Gs1Encoding.Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, 0x2A0002);
+            srcValSeq = Gs1MessageEncoder.filterFunctionCharacter(srcValSeq, Gs1MessageEncoder.ENCODE_SUPPLEMENTARY_MSG_5);
 
             int[] destValSeq = null;
-            if (srcValSeq.Length == (FUNCTION_CHAR_LEN) && srcValSeq[FUNCTION_CHAR_LEN_BEFORE_CHECKSUM] == 0x2A0002)
+            if (srcValSeq.Length == (FUNCTION_CHAR_LEN) && srcValSeq[FUNCTION_CHAR_LEN_BEFORE_CHECKSUM] == Gs1MessageEncoder.ENCODE_SUPPLEMENTARY_MSG_5)
             {
                 destValSeq = new int[FUNCTION_CHAR_LEN];
                 Array.Copy(srcValSeq, 0, destValSeq, 0, destValSeq.Length);

@@ -12,7 +12,7 @@ namespace Barcodes.Linear
 		private const string Widths = "111122111212112221111121221211122111112221121211111121111221";
 
 		public Code11Encoder()
-			: base(1, "0123456789-*", 11)
+			: base(BarcodeDefinitions.BarcodeConstants.CODE11, "0123456789-*", 11)
 		{
 			TWO_WIDTH_ELEMENTS = true;
 			MANDATORY_CHECKSUM = true;

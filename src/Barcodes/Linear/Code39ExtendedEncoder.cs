@@ -10,7 +10,7 @@ namespace Barcodes.Linear
 	{
 		public Code39ExtendedEncoder()
 		{
-			MIN_SYMBOL_STRING_LENGTH = 4;
+			SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.CODE39EX;
 		}
 
 		protected override bool validate(int aCharVal)

@@ -1,3 +1,4 @@
+using BarcodeDefinitions;
 using BearerBars;
 
 namespace Barcodes.Linear
@@ -15,21 +16,21 @@ namespace Barcodes.Linear
 			: base(type, "0123456789", 10)
 		{
 			TWO_WIDTH_ELEMENTS = true;
-			MANDATORY_CHECKSUM = type != 31;
+			MANDATORY_CHECKSUM = type != BarcodeConstants.MSI;
 		}
 
 		public override int[] appendCheckSum(int[] codewordSeq)
 		{
-			int type = MIN_SYMBOL_STRING_LENGTH;
-			if (type == 33 || type == 35)
+			int type = SYMBOLOGY_TYPE;
+			if (type == BarcodeConstants.MSI11 || type == BarcodeConstants.MSI1110)
 			{
 				codewordSeq = appendCheckDigit(codewordSeq, 11);
 			}
-			if (type != 33)
+			if (type != BarcodeConstants.MSI11)
 			{
 				codewordSeq = appendCheckDigit(codewordSeq, 10);
 			}
-			return type == 34 ? appendCheckDigit(codewordSeq, 10) : codewordSeq;
+			return type == BarcodeConstants.MSI1010 ? appendCheckDigit(codewordSeq, 10) : codewordSeq;
 		}
 
 		/// <summary>

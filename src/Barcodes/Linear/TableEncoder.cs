@@ -8,7 +8,7 @@ namespace Barcodes.Linear
 	/// charset, and each stands for size element widths of the table, bar first, where 1 is narrow
 	/// and a wider digit is the wide element (or that many modules).
 	/// </summary>
-	internal abstract class TableEncoder : aa.StackedBase
+	internal abstract class TableEncoder : Barcodes.StackedBase
 	{
 		protected string charset;
 
@@ -17,7 +17,7 @@ namespace Barcodes.Linear
 
 		protected TableEncoder(int type, string charset, int dataChars)
 		{
-			MIN_SYMBOL_STRING_LENGTH = type;
+			SYMBOLOGY_TYPE = type;
 			this.charset = charset;
 			this.dataChars = dataChars;
 		}

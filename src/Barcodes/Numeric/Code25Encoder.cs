@@ -11,7 +11,7 @@ namespace Barcodes.Numeric
 	{
 		public Code25Encoder()
 		{
-			MIN_SYMBOL_STRING_LENGTH = 2;
+			SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.CODE2OF5;
 		}
 
 		public override int[] validate(int[] srcValSeq)

@@ -13,11 +13,11 @@ namespace Barcodes.Numeric
         public ElevenDigitEncoder()
         {
             // The base constructor has already run; only these fields differ from the base values.
-            MIN_SYMBOL_STRING_LENGTH = 20;
-            em = 3f;
+            SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.IDENTCODE;
+            FIXED_ELEMENT_RATIO = 3f;
             MANDATORY_CHECKSUM = true;
 
-            MAX_MSG_LENGTH_OF_CHARSET_A = aa.StackedBase.ej;
+            MAX_MSG_LENGTH_OF_CHARSET_A = Barcodes.StackedBase.CHARSET_LENGTH_FIXED;
         }
 
         /// <summary>

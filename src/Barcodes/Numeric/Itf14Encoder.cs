@@ -10,7 +10,7 @@ namespace Barcodes.Numeric
 	{
 		public Itf14Encoder()
 		{
-			MIN_SYMBOL_STRING_LENGTH = 18;
+			SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.ITF14;
 			MANDATORY_CHECKSUM = true;
 		}
 

@@ -6,7 +6,7 @@ namespace Barcodes.Numeric
 	/// Digit-pair encoder: each pair of digits interleaves five bar widths of the first digit with
 	/// five space widths of the second. Output is a single bar row only.
 	/// </summary>
-	internal class WeightedDigitEncoder : aa.StackedBase
+	internal class WeightedDigitEncoder : Barcodes.StackedBase
     {
         /** Narrow module width */
         private static int NarrowWidth = 1;
@@ -44,11 +44,11 @@ namespace Barcodes.Numeric
         {
             // The values come from StackedBase members whose meaning is defined there; derived
             // encoders overwrite some of them after this constructor runs.
-            MIN_SYMBOL_STRING_LENGTH = 19;
-            MAX_MSG_LENGTH_OF_CHARSET_A = aa.StackedBase.CHARSET_LENGTH_ANY;
-            MAX_MSG_LENGTH_OF_CHARSET_B = aa.StackedBase.CHARSET_LENGTH_ANY;
-            MAX_MSG_LENGTH_OF_CHARSET_C = aa.StackedBase.CHARSET_LENGTH_ANY;
-            MAX_MSG_LENGTH_OF_CHARSET_D = aa.StackedBase.CHARSET_LENGTH_ANY;
+            SYMBOLOGY_TYPE = BarcodeDefinitions.BarcodeConstants.INTERLEAVED25;
+            MAX_MSG_LENGTH_OF_CHARSET_A = Barcodes.StackedBase.CHARSET_LENGTH_ANY;
+            MAX_MSG_LENGTH_OF_CHARSET_B = Barcodes.StackedBase.CHARSET_LENGTH_ANY;
+            MAX_MSG_LENGTH_OF_CHARSET_C = Barcodes.StackedBase.CHARSET_LENGTH_ANY;
+            MAX_MSG_LENGTH_OF_CHARSET_D = Barcodes.StackedBase.CHARSET_LENGTH_ANY;
             MIN_MSG_LENGTH_OF_CHARSET_A = 2;
             MIN_MSG_LENGTH_OF_CHARSET_B = 0;
             TWO_WIDTH_ELEMENTS = true;

@@ -7,12 +7,12 @@ namespace Barcodes.Postal
 	/// space is one module. A bar's state gives its extent: bit 1 reaches the top (ascender), bit 2
 	/// the bottom (descender); 3 is the full bar and 0 the tracker alone.
 	/// </summary>
-	internal abstract class PostalEncoder : aa.StackedBase
+	internal abstract class PostalEncoder : Barcodes.StackedBase
 	{
 		protected PostalEncoder(int type)
 		{
-			MIN_SYMBOL_STRING_LENGTH = type;
-			MOD_10_CHECK = false;
+			SYMBOLOGY_TYPE = type;
+			OPTIONAL_CHECKSUM = false;
 			MANDATORY_CHECKSUM = true;
 		}
 

@@ -1,7 +1,7 @@
 using Barcode.Gs1Encoding;
 using BearerBars;
 
-namespace aa
+namespace Barcodes
 {
 	/// <summary>
 	/// The base of every symbology. The writer hands the message through validate, convertCodeword,
@@ -17,10 +17,10 @@ namespace aa
 		public const int CHARSET_LENGTH_ANY = -1;
 
 		/// <summary>A character set of one fixed length.</summary>
-		public const int ej = -2;
+		public const int CHARSET_LENGTH_FIXED = -2;
 
 		/// <summary>The symbology's type code (BarcodeConstants).</summary>
-		public int MIN_SYMBOL_STRING_LENGTH;
+		public int SYMBOLOGY_TYPE;
 
 		/// <summary>The message may carry function characters.</summary>
 		public bool ALLOW_FUNCTION_CHARACTER;
@@ -38,7 +38,7 @@ namespace aa
 		public int MIN_MSG_LENGTH_OF_CHARSET_B;
 
 		/// <summary>The symbology offers the optional check character that Add_Checksum asks for.</summary>
-		public bool MOD_10_CHECK = true;
+		public bool OPTIONAL_CHECKSUM = true;
 
 		/// <summary>The standard requires the check character: it is added whatever Add_Checksum says.</summary>
 		public bool MANDATORY_CHECKSUM;
@@ -53,7 +53,7 @@ namespace aa
 		public float DEFAULT_TEXT_MARGIN;
 
 		/// <summary>A wide-to-narrow ratio that the standard fixes; 0 leaves it to ElementRatio.</summary>
-		public float em;
+		public float FIXED_ELEMENT_RATIO;
 
 		/// <summary>The writer that drives this symbology, with the settings it was given.</summary>
 		public BarcodeDefinitions.BarcodeWriter writer;
