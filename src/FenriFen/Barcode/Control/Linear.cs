@@ -8,6 +8,7 @@ namespace FenriFen.Barcode.Control
     using System.Drawing.Imaging;
     using System.IO;
     using FenriFen.Barcode;
+    using BarcodeDefinitions;
 
     /// <summary>
     /// Settings holder that copies its fields into a fresh BarcodeDefinitions.BarcodeWriter on
@@ -28,11 +29,7 @@ namespace FenriFen.Barcode.Control
 
         // Bear Bar
         internal static float defaultBearerBarHori = 1;
-        /// <summary>
-        /// Despite its name, this is the default for the vertical bearer bar; the constructor
-        /// copies it into bearerBar_Vert.
-        /// </summary>
-        internal static float MessageEncoder = 1;
+        internal static float defaultBearerBarVert = 1;
         internal static float defaultBottomMargin = 0;
 
         // Codabar
@@ -142,7 +139,7 @@ namespace FenriFen.Barcode.Control
             barcode_Height = defaultBarcodeHeight;
             barcode_Width = defaultBarcodeWidth;
             bearerBar_Hori = defaultBearerBarHori;
-            bearerBar_Vert = MessageEncoder;
+            bearerBar_Vert = defaultBearerBarVert;
             codabar_StartChar = defaultCodabarStartChar;
             codabar_StopChar = defaultCodabarStopChar;
             showCheckSumChar = defaultDisplayChecksum;
@@ -193,20 +190,20 @@ namespace FenriFen.Barcode.Control
             // horizontal and vertical widths are not passed on.
             if (barcodeType == LinearBarcode.ITF14)
             {
-                m_Barcode.setBearerBar(1);
+                m_Barcode.setBearerBar(BarcodeConstants.BEARERBAR_FRAME);
                 m_Barcode.setBearerBarHori(bearerBar_Hori);
                 m_Barcode.setBearerBarVert(bearerBar_Vert);
             }
             else
             {
-                m_Barcode.setBearerBar(0);
+                m_Barcode.setBearerBar(BarcodeConstants.BEARERBAR_NONE);
             }
 
             m_Barcode.setBottomMargin(bottom_Margin);
 
             // Start and stop characters are always sent, even for non-Codabar types.
-            m_Barcode.setStartChar((char)convertCodabarStartStopChar(codabar_StartChar));
-            m_Barcode.setStopChar((char)convertCodabarStartStopChar(codabar_StopChar));
+            m_Barcode.setStartChar(convertCodabarStartStopChar(codabar_StartChar));
+            m_Barcode.setStopChar(convertCodabarStartStopChar(codabar_StopChar));
 
             m_Barcode.setData(valid_Data);
             m_Barcode.setForeColor(fore_Color);
@@ -292,91 +289,90 @@ namespace FenriFen.Barcode.Control
 
         /// <summary>
         /// Maps the public enum to the writer's numeric type codes. The codes are not contiguous or
-        /// in enum order (Interleaved2of5 is 19, ISBN_2 is 46), so each case must be kept by hand.
-        /// Unknown values fall back to Code128's code 22.
+        /// in enum order, so each case must be kept by hand. Unknown values fall back to Code 128.
         /// </summary>
         private static int convertTypeConstant(LinearBarcode barcodeType)
         {
             switch (barcodeType)
             {
                 case LinearBarcode.Codabar:
-                    return 0;
+                    return BarcodeConstants.CODABAR;
                 case LinearBarcode.Code11:
-                    return 1;
+                    return BarcodeConstants.CODE11;
                 case LinearBarcode.Code25:
-                    return 2;
+                    return BarcodeConstants.CODE2OF5;
                 case LinearBarcode.Interleaved2of5:
-                    return 19;
+                    return BarcodeConstants.INTERLEAVED25;
                 case LinearBarcode.Code39:
-                    return 3;
+                    return BarcodeConstants.CODE39;
                 case LinearBarcode.Code39extension:
-                    return 4;
+                    return BarcodeConstants.CODE39EX;
                 case LinearBarcode.Code93:
-                    return 5;
+                    return BarcodeConstants.CODE93;
                 case LinearBarcode.Code128:
-                    return 22;
+                    return BarcodeConstants.CODE128;
                 case LinearBarcode.GS1_128:
-                    return 26;
+                    return BarcodeConstants.EAN128;
                 case LinearBarcode.EAN8:
-                    return 7;
+                    return BarcodeConstants.EAN8;
                 case LinearBarcode.EAN8_2:
-                    return 8;
+                    return BarcodeConstants.EAN8_2;
                 case LinearBarcode.EAN8_5:
-                    return 9;
+                    return BarcodeConstants.EAN8_5;
                 case LinearBarcode.EAN13:
-                    return 10;
+                    return BarcodeConstants.EAN13;
                 case LinearBarcode.EAN13_2:
-                    return 11;
+                    return BarcodeConstants.EAN13_2;
                 case LinearBarcode.EAN13_5:
-                    return 12;
+                    return BarcodeConstants.EAN13_5;
                 case LinearBarcode.ISBN:
-                    return 13;
+                    return BarcodeConstants.ISBN;
                 case LinearBarcode.ISBN_2:
-                    return 46;
+                    return BarcodeConstants.ISBN_2;
                 case LinearBarcode.ISBN_5:
-                    return 14;
+                    return BarcodeConstants.ISBN_5;
                 case LinearBarcode.ISSN:
-                    return 15;
+                    return BarcodeConstants.ISSN;
                 case LinearBarcode.ISSN_2:
-                    return 16;
+                    return BarcodeConstants.ISSN_2;
                 case LinearBarcode.ISSN_5:
-                    return 47;
+                    return BarcodeConstants.ISSN_5;
                 case LinearBarcode.ITF14:
-                    return 18;
+                    return BarcodeConstants.ITF14;
                 case LinearBarcode.MSIplessey:
-                    return 31;
+                    return BarcodeConstants.MSI;
                 case LinearBarcode.MSIplessey_10:
-                    return 32;
+                    return BarcodeConstants.MSI10;
                 case LinearBarcode.MSIplessey_11:
-                    return 33;
+                    return BarcodeConstants.MSI11;
                 case LinearBarcode.MSIplessey_1010:
-                    return 34;
+                    return BarcodeConstants.MSI1010;
                 case LinearBarcode.MSIplessey_1110:
-                    return 35;
+                    return BarcodeConstants.MSI1110;
                 case LinearBarcode.Intelligentmail:
-                    return 36;
+                    return BarcodeConstants.ONECODE;
                 case LinearBarcode.Planet:
-                    return 37;
+                    return BarcodeConstants.PLANET;
                 case LinearBarcode.Postnet:
-                    return 38;
+                    return BarcodeConstants.POSTNET;
                 case LinearBarcode.RM4SCC:
-                    return 39;
+                    return BarcodeConstants.RM4SCC;
                 case LinearBarcode.UPCA:
-                    return 40;
+                    return BarcodeConstants.UPCA;
                 case LinearBarcode.UPCA_2:
-                    return 41;
+                    return BarcodeConstants.UPCA_2;
                 case LinearBarcode.UPCA_5:
-                    return 42;
+                    return BarcodeConstants.UPCA_5;
                 case LinearBarcode.UPCE:
-                    return 43;
+                    return BarcodeConstants.UPCE;
                 case LinearBarcode.UPCE_2:
-                    return 44;
+                    return BarcodeConstants.UPCE_2;
                 case LinearBarcode.UPCE_5:
-                    return 45;
+                    return BarcodeConstants.UPCE_5;
                 case LinearBarcode.GS1databar:
-                    return 48;
+                    return BarcodeConstants.RSS14;
                 default:
-                    return 22;
+                    return BarcodeConstants.CODE128;
             }
         }
 

@@ -91,7 +91,7 @@ namespace FenriFen.Barcode.Control {
             barcode_Height = FenriFen.Barcode.Control.Linear.defaultBarcodeHeight;
             barcode_Width = FenriFen.Barcode.Control.Linear.defaultBarcodeWidth;
             bearerBar_Hori = FenriFen.Barcode.Control.Linear.defaultBearerBarHori;
-            bearerBar_Vert = FenriFen.Barcode.Control.Linear.MessageEncoder;
+            bearerBar_Vert = FenriFen.Barcode.Control.Linear.defaultBearerBarVert;
             bottom_Margin = FenriFen.Barcode.Control.Linear.defaultBottomMargin;
             codabar_StartChar = FenriFen.Barcode.Control.Linear.defaultCodabarStartChar;
             codabar_StopChar = FenriFen.Barcode.Control.Linear.defaultCodabarStopChar;

@@ -262,22 +262,22 @@ namespace FenriFen.Barcode.Control
         /// <returns>internal barcode type number</returns>
         private static int GetSymbologyType(MatrixBarcode type)
         {
-            // These numbers are the writer's internal symbology codes. Unknown values fall back to
+            // These are the writer's internal symbology codes. Unknown values fall back to
             // QR, matching DefaultBarcodeType.
             switch (type)
             {
                 case MatrixBarcode.DataMatrix:
-                    return 102;
+                    return BarcodeConstants.DATAMATRIX;
                 case MatrixBarcode.PDF_417:
-                    return 101;
+                    return BarcodeConstants.PDF417;
                 case MatrixBarcode.QRcode:
-                    return 103;
+                    return BarcodeConstants.QRCODE;
                 case MatrixBarcode.MicroPDF417:
-                    return 104;
+                    return BarcodeConstants.MICROPDF417;
                 case MatrixBarcode.MicroQRcode:
-                    return 105;
+                    return BarcodeConstants.MICROQRCODE;
                 default:
-                    return 103; // qrcode is default barcode
+                    return BarcodeConstants.QRCODE;
             }
         }
 
@@ -576,7 +576,7 @@ namespace FenriFen.Barcode.Control
         internal static QRDataMode DefaultQrDataMode = QRDataMode.Auto;
         internal static PDFDataMode DefaultPdfDataMode = PDFDataMode.Auto;
         internal static DMDataMode DefaultDmDataMode = DMDataMode.Auto;
-        internal static int DefaultEci = 3;
+        internal static int DefaultEci = BarcodeConstants.ECI_DEFAULT;
         internal static PDFECL DefaultPdfEcl = PDFECL.ECL_3;
         internal static QRECL DefaultQrEcl = QRECL.ECL_L;
         internal static FNC1 DefaultFnc1Mode = FNC1.FNC1_0;

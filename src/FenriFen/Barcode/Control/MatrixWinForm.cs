@@ -179,10 +179,10 @@ namespace FenriFen.Barcode.Control
 			graphics.PageScale=1;
 			// The generator renders at the device DPI, and the user's Resolution is restored
 			// afterwards so draw, drawToFile and drawToStream still use it.
-			int ni=this.matrix.Resolution;
+			int savedResolution=this.matrix.Resolution;
 			this.matrix.Resolution=(int)graphics.DpiX;
 			this.matrix.drawToGraphics(graphics);
-			this.matrix.Resolution=ni;
+			this.matrix.Resolution=savedResolution;
 
 			// For 0° and 180° the control takes the image's width and height as they are.
 			if ((this.Rotate == Rotate.Rotate0) || (this.Rotate == Rotate.Rotate180))
