@@ -1,4 +1,5 @@
 using System.Drawing;
+using BarcodeDefinitions;
 using BarcodeWriter = BarcodeDefinitions.BarcodeWriter;
 using FenriFen.Barcode.Control;
 using Xunit;
@@ -31,19 +32,19 @@ namespace FenriFen.Barcode.Tests
         [Fact]
         public void LimitedDrawsZintsModulesAndTakesOnlyLeading0Or1()
         {
-            Bitmap image = Writer(51, "1501234567890").renderBarcode();
+            Bitmap image = Writer(BarcodeConstants.RSSLIMITED, "1501234567890").renderBarcode();
             // zint -b 30 --dump, from the first bar.
             Assert.Equal("132223212111123112111121122112121123213222211", Read.Runs(image, image.Height / 2, 1));
-            Assert.ThrowsAny<System.Exception>(() => Writer(51, "2501234567890").renderBarcode());
+            Assert.ThrowsAny<System.Exception>(() => Writer(BarcodeConstants.RSSLIMITED, "2501234567890").renderBarcode());
             // Check value 88, the last of the table.
-            image = Writer(51, "1000000467221").renderBarcode();
+            image = Writer(BarcodeConstants.RSSLIMITED, "1000000467221").renderBarcode();
             Assert.Equal("122131211221251211111112212113111231123212311", Read.Runs(image, image.Height / 2, 1));
         }
 
         [Fact]
         public void ExpandedStackedDrawsZintsModulesTwoPairsARow()
         {
-            BarcodeWriter writer = Writer(53, "(01)98898765432106(3202)012345(15)991231");
+            BarcodeWriter writer = Writer(BarcodeConstants.RSSEXPANDEDSTACKED, "(01)98898765432106(3202)012345(15)991231");
             writer.setColumnCount(2);
             writer.setBarHeight(1);
             // zint -b 81 --cols=2 --dump: a compressed weight-and-date method, the second row backwards.

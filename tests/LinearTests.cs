@@ -76,7 +76,7 @@ namespace FenriFen.Barcode.Tests
         public void IdentcodeDrawsItsCheckDigit()
         {
             BarcodeDefinitions.BarcodeWriter writer = new BarcodeDefinitions.BarcodeWriter();
-            writer.setType(20);
+            writer.setType(BarcodeDefinitions.BarcodeConstants.IDENTCODE);
             writer.setData("12345678901");
             writer.setN(3);
             Bitmap image = writer.renderBarcode();

@@ -27,7 +27,7 @@ namespace Barcodes.Numeric
         {
             srcValSeq = Barcode.Gs1Encoding.Gs1MessageEncoder.filterFunctionCharacter(srcValSeq);
 
-            var validcw = (int[])null;
+            int[] validcw = null;
 
             if (srcValSeq.Length == DataDigitCount)
             {
@@ -66,24 +66,23 @@ namespace Barcodes.Numeric
         /// </summary>
         public override BearerBars.TextPlacement[] convertToHRI(int[] msgSeqVal, bool hasChecksum)
         {
-            var checksumAddVal = appendCheckSum(msgSeqVal);
-            var checksumAddStr = Codewords.StringCodec.convertToString(checksumAddVal);
+            var checksumAddStr = Codewords.StringCodec.convertToString(appendCheckSum(msgSeqVal));
 
-            var hriStr = new BearerBars.TextPlacement[1];
+            var hri = new BearerBars.TextPlacement[1];
 
-            hriStr[0] = new BearerBars.TextPlacement();
+            hri[0] = new BearerBars.TextPlacement();
 
             // Layout "NN.NNN NNN.NNN N" needs 12 characters: 11 data digits plus the check digit.
             // A shorter sequence throws on Substring.
-            hriStr[0].textStr = checksumAddStr.Substring(0, 2) + ".";
-            hriStr[0].textStr = hriStr[0].textStr + checksumAddStr.Substring(2, 3) + " ";
-            hriStr[0].textStr = hriStr[0].textStr + checksumAddStr.Substring(5, 3) + ".";
-            hriStr[0].textStr = hriStr[0].textStr + checksumAddStr.Substring(8, 3) + " ";
-            hriStr[0].textStr += checksumAddStr.Substring(11, 1);
+            hri[0].textStr = checksumAddStr.Substring(0, 2) + ".";
+            hri[0].textStr = hri[0].textStr + checksumAddStr.Substring(2, 3) + " ";
+            hri[0].textStr = hri[0].textStr + checksumAddStr.Substring(5, 3) + ".";
+            hri[0].textStr = hri[0].textStr + checksumAddStr.Substring(8, 3) + " ";
+            hri[0].textStr += checksumAddStr.Substring(11, 1);
 
-            hriStr[0].distanceY = DEFAULT_TEXT_MARGIN;
+            hri[0].distanceY = DEFAULT_TEXT_MARGIN;
 
-            return hriStr;
+            return hri;
         }
     }
 }

@@ -277,8 +277,8 @@ namespace Barcodes.Numeric
         {
             var temp = msgSeqVal;
 
-            // The check digit is shown only when the caller asks for it and the ex flag is also
-            // set.
+            // The check digit is shown only when the caller asks for it and DEFAULT_SHOW_CHECKSUM
+            // is also set.
             if (hasChecksum && DEFAULT_SHOW_CHECKSUM)
             {
                 temp = appendCheckSum(msgSeqVal);
