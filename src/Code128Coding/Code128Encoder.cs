@@ -16,10 +16,10 @@ namespace Code128Coding {
         private const int START_A_CHAR_SET = 103;
         private const int START_B_CHAR_SET = 104;
         private const int START_C_CHAR_SET = 105;
-        private const int FUNC_CHAR_MIN = 1704194;
-        private const int FUNC_CHAR_MAX = 1704199;
-        private const int FNC1_CHAR_MIN = 1704210;
-        private const int FNC1_CHAR_MAX = 1704215;
+        private const int FUNC_CHAR_MIN = Barcode.Gs1Encoding.Gs1MessageEncoder.ENCODE_GS1_AI_2;
+        private const int FUNC_CHAR_MAX = Barcode.Gs1Encoding.Gs1MessageEncoder.ENCODE_GS1_AI_7;
+        private const int FNC1_CHAR_MIN = Barcode.Gs1Encoding.Gs1MessageEncoder.ENCODE_GS1_AI_2_1ST;
+        private const int FNC1_CHAR_MAX = Barcode.Gs1Encoding.Gs1MessageEncoder.ENCODE_GS1_AI_7_1ST;
 
         internal static int[] EncodeCodewords(int[] inputSymbolCharSeq) {
             // The working buffer is fixed at 2000 entries, so very long input overflows it with an
@@ -28,7 +28,7 @@ namespace Code128Coding {
             int encIdx = 0;
             int inputSymbolCharIdx = 0;
             // Input must hold at least one element; an empty array throws on the first index.
-            int curCharSet = 2;
+            int curCharSet = Code128Encoder.CHAR_SET_B;
             bool isPrecededByFNC1 = false;
             // A leading FNC1 marker is consumed here and emitted as codeword 102 right after the
             // start character.
@@ -38,46 +38,46 @@ namespace Code128Coding {
             }
             int initCharSet = Code128Encoder.getInitCharacterSet(inputSymbolCharSeq, isPrecededByFNC1);
             if (initCharSet == Code128Encoder.START_A_CHAR_SET) {
-                curCharSet = 1;
+                curCharSet = Code128Encoder.CHAR_SET_A;
             } else if (initCharSet == Code128Encoder.START_B_CHAR_SET) {
-                curCharSet = 2;
+                curCharSet = Code128Encoder.CHAR_SET_B;
             } else {
-                curCharSet = 3;
+                curCharSet = Code128Encoder.CHAR_SET_C;
             }
             outputEncSeq[encIdx++] = initCharSet;
             if (isPrecededByFNC1) {
                 outputEncSeq[encIdx++] = Code128Encoder.FNC1_FIRST_POS_CHAR;
             }
             while (inputSymbolCharIdx < inputSymbolCharSeq.Length) {
-                if (curCharSet == 3) {
+                if (curCharSet == Code128Encoder.CHAR_SET_C) {
                     // In set C, digits are packed two per codeword; an odd leftover digit forces a
                     // switch to set A or B.
-                    int numberOfRepeatDigitPairs = Code128Encoder.lookAheadNum(inputSymbolCharSeq, inputSymbolCharIdx);
-                    for (int loopIndex = 0; loopIndex < numberOfRepeatDigitPairs / 2; loopIndex++) {
-                        outputEncSeq[encIdx++] = Code128Encoder.getNC(3, inputSymbolCharSeq[inputSymbolCharIdx], inputSymbolCharSeq[inputSymbolCharIdx + 1]);
+                    int numberOfDigits = Code128Encoder.lookAheadNum(inputSymbolCharSeq, inputSymbolCharIdx);
+                    for (int loopIndex = 0; loopIndex < numberOfDigits / 2; loopIndex++) {
+                        outputEncSeq[encIdx++] = Code128Encoder.getCodewordValue(Code128Encoder.CHAR_SET_C, inputSymbolCharSeq[inputSymbolCharIdx], inputSymbolCharSeq[inputSymbolCharIdx + 1]);
                         inputSymbolCharIdx += 2;
                     }
-                    if (numberOfRepeatDigitPairs % 2 == 0) {
+                    if (numberOfDigits % 2 == 0) {
                         // At an even boundary that ends on a function character, that character is
                         // emitted unchanged while set C stays in force.
                         if (Code128Encoder.isEdgeOfDigitSequ(inputSymbolCharSeq, inputSymbolCharIdx)) {
                             outputEncSeq[encIdx++] = inputSymbolCharSeq[inputSymbolCharIdx++];
-                            curCharSet = 3;
+                            curCharSet = Code128Encoder.CHAR_SET_C;
                         } else if (inputSymbolCharIdx + 2 < inputSymbolCharSeq.Length && Code128Encoder.isAsciiControlChar(inputSymbolCharSeq[inputSymbolCharIdx]) && Code128Encoder.isAsciiLoLetter(inputSymbolCharSeq[inputSymbolCharIdx + 1])) {
                             outputEncSeq[encIdx++] = Code128Encoder.LATCH_A_CHAR_SET;
-                            curCharSet = 1;
+                            curCharSet = Code128Encoder.CHAR_SET_A;
                         } else {
                             outputEncSeq[encIdx++] = Code128Encoder.LATCH_B_CHAR_SET;
-                            curCharSet = 2;
+                            curCharSet = Code128Encoder.CHAR_SET_B;
                         }
                     } else if (inputSymbolCharIdx + 3 < inputSymbolCharSeq.Length && Code128Encoder.isAsciiControlChar(inputSymbolCharSeq[inputSymbolCharIdx + 1]) && Code128Encoder.isAsciiLoLetter(inputSymbolCharSeq[inputSymbolCharIdx + 2])) {
                         outputEncSeq[encIdx++] = Code128Encoder.LATCH_A_CHAR_SET;
-                        curCharSet = 1;
+                        curCharSet = Code128Encoder.CHAR_SET_A;
                     } else {
                         outputEncSeq[encIdx++] = Code128Encoder.LATCH_B_CHAR_SET;
-                        curCharSet = 2;
+                        curCharSet = Code128Encoder.CHAR_SET_B;
                     }
-                } else if (curCharSet == 1) {
+                } else if (curCharSet == Code128Encoder.CHAR_SET_A) {
                     if (Code128Encoder.isDataDigit(inputSymbolCharSeq[inputSymbolCharIdx])) {
                         // Set C is entered only when at least four digits follow with more data
                         // beyond them. An odd digit count spends one digit in the current set
@@ -85,12 +85,12 @@ namespace Code128Coding {
                         if (inputSymbolCharIdx + 4 < inputSymbolCharSeq.Length && Code128Encoder.isDigitRun(inputSymbolCharSeq, inputSymbolCharIdx, 4)) {
                             int numberOfDigits = Code128Encoder.lookAheadNum(inputSymbolCharSeq, inputSymbolCharIdx);
                             if (numberOfDigits % 2 == 1) {
-                                outputEncSeq[encIdx++] = Code128Encoder.getNC(1, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
+                                outputEncSeq[encIdx++] = Code128Encoder.getCodewordValue(Code128Encoder.CHAR_SET_A, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
                             }
                             outputEncSeq[encIdx++] = Code128Encoder.LATCH_C_CHAR_SET;
-                            curCharSet = 3;
+                            curCharSet = Code128Encoder.CHAR_SET_C;
                         } else {
-                            outputEncSeq[encIdx++] = Code128Encoder.getNC(1, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
+                            outputEncSeq[encIdx++] = Code128Encoder.getCodewordValue(Code128Encoder.CHAR_SET_A, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
                         }
                     } else if (Code128Encoder.isAsciiLoLetter(inputSymbolCharSeq[inputSymbolCharIdx])) {
                         if (inputSymbolCharIdx + 2 < inputSymbolCharSeq.Length && Code128Encoder.isAsciiControlChar(inputSymbolCharSeq, inputSymbolCharIdx + 1)) {
@@ -98,38 +98,38 @@ namespace Code128Coding {
                             // shift to B, but only if another control character comes later;
                             // otherwise the encoder latches to B.
                             outputEncSeq[encIdx++] = Code128Encoder.SHIFT_2_FLAG;
-                            outputEncSeq[encIdx++] = Code128Encoder.getNC(2, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
+                            outputEncSeq[encIdx++] = Code128Encoder.getCodewordValue(Code128Encoder.CHAR_SET_B, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
                         } else {
                             outputEncSeq[encIdx++] = Code128Encoder.LATCH_B_CHAR_SET;
-                            curCharSet = 2;
+                            curCharSet = Code128Encoder.CHAR_SET_B;
                         }
                     } else {
-                        outputEncSeq[encIdx++] = Code128Encoder.getNC(1, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
+                        outputEncSeq[encIdx++] = Code128Encoder.getCodewordValue(Code128Encoder.CHAR_SET_A, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
                     }
-                } else if (curCharSet == 2) {
+                } else if (curCharSet == Code128Encoder.CHAR_SET_B) {
                     if (Code128Encoder.isDataDigit(inputSymbolCharSeq[inputSymbolCharIdx])) {
                         if (inputSymbolCharIdx + 4 < inputSymbolCharSeq.Length && Code128Encoder.isDigitRun(inputSymbolCharSeq, inputSymbolCharIdx, 4)) {
                             int numberOfDigits = Code128Encoder.lookAheadNum(inputSymbolCharSeq, inputSymbolCharIdx);
                             if (numberOfDigits % 2 == 1) {
-                                outputEncSeq[encIdx++] = Code128Encoder.getNC(2, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
+                                outputEncSeq[encIdx++] = Code128Encoder.getCodewordValue(Code128Encoder.CHAR_SET_B, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
                             }
                             outputEncSeq[encIdx++] = Code128Encoder.LATCH_C_CHAR_SET;
-                            curCharSet = 3;
+                            curCharSet = Code128Encoder.CHAR_SET_C;
                         } else {
-                            outputEncSeq[encIdx++] = Code128Encoder.getNC(2, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
+                            outputEncSeq[encIdx++] = Code128Encoder.getCodewordValue(Code128Encoder.CHAR_SET_B, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
                         }
                     } else if (Code128Encoder.isAsciiControlChar(inputSymbolCharSeq[inputSymbolCharIdx])) {
                         // A control character in set B is shifted to A only when no further
                         // control character follows before a lowercase letter.
                         if (inputSymbolCharIdx + 2 < inputSymbolCharSeq.Length && !Code128Encoder.isAsciiControlChar(inputSymbolCharSeq, inputSymbolCharIdx + 1)) {
                             outputEncSeq[encIdx++] = Code128Encoder.SHIFT_2_FLAG;
-                            outputEncSeq[encIdx++] = Code128Encoder.getNC(1, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
+                            outputEncSeq[encIdx++] = Code128Encoder.getCodewordValue(Code128Encoder.CHAR_SET_A, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
                         } else {
                             outputEncSeq[encIdx++] = Code128Encoder.LATCH_A_CHAR_SET;
-                            curCharSet = 1;
+                            curCharSet = Code128Encoder.CHAR_SET_A;
                         }
                     } else {
-                        outputEncSeq[encIdx++] = Code128Encoder.getNC(2, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
+                        outputEncSeq[encIdx++] = Code128Encoder.getCodewordValue(Code128Encoder.CHAR_SET_B, inputSymbolCharSeq[inputSymbolCharIdx++], 0);
                     }
                 }
             }
@@ -212,19 +212,19 @@ namespace Code128Coding {
         /// Function characters come back as their own marker value. Set A maps control codes to 64
         /// and up, and set C packs a pair, for example '4','2' to 42.
         /// </summary>
-        private static int getNC(int charSet, int inputSymbolCharVal, int adjDigitVal) {
+        private static int getCodewordValue(int charSet, int inputSymbolCharVal, int adjDigitVal) {
             if (inputSymbolCharVal >= Code128Encoder.FUNC_CHAR_MIN && inputSymbolCharVal <= Code128Encoder.FUNC_CHAR_MAX || inputSymbolCharVal >= Code128Encoder.FNC1_CHAR_MIN && inputSymbolCharVal <= Code128Encoder.FNC1_CHAR_MAX) {
                 return inputSymbolCharVal;
             }
             switch (charSet) {
-            case 1:
+            case Code128Encoder.CHAR_SET_A:
                 if (inputSymbolCharVal >= 32) {
                     return inputSymbolCharVal - 32;
                 }
                 return inputSymbolCharVal + 64;
-            case 2:
+            case Code128Encoder.CHAR_SET_B:
                 return inputSymbolCharVal - 32;
-            case 3:
+            case Code128Encoder.CHAR_SET_C:
                 return (inputSymbolCharVal - 48) * 10 + (adjDigitVal - 48);
             }
             return -1;

@@ -30,11 +30,11 @@ namespace TextCompaction
 		/// table code is its position in the table, and entries above 0xff are latch or shift
 		/// markers, not characters.
 		/// </summary>
-		private static int[][] vp = new int[4][];
+		private static int[][] subTables = new int[4][];
 
 		static TextCompactor()
 		{
-			vp[0] = new int[]{
+			subTables[0] = new int[]{
 							  /* UPPER */
 							  0x41, 0x42, 0x43, 0x44,
 							  0x45, 0x46, 0x47, 0x48,
@@ -46,7 +46,7 @@ namespace TextCompaction
 							  MIXED_LATCH, PUNCT_SHIFT
 						  };
 
-			vp[1] = new int[]{
+			subTables[1] = new int[]{
 							  /* LOWER */
 							  0x61, 0x62, 0x63, 0x64,
 							  0x65, 0x66, 0x67, 0x68,
@@ -58,7 +58,7 @@ namespace TextCompaction
 							  MIXED_LATCH, PUNCT_SHIFT
 						  };
 
-			vp[2] = new int[]{
+			subTables[2] = new int[]{
 							  /* MIXED */
 							  0x30, 0x31, 0x32, 0x33,
 							  0x34, 0x35, 0x36, 0x37,
@@ -70,7 +70,7 @@ namespace TextCompaction
 							  ALPHA_LATCH, PUNCT_SHIFT
 						  };
 
-			vp[3] = new int[]{
+			subTables[3] = new int[]{
 							  /* PUNCTUATION */
 							  0x3b, 0x3c, 0x3e, 0x40,
 							  0x5b, 0x5c, 0x5d, 0x5f,
@@ -121,11 +121,11 @@ namespace TextCompaction
 				if (k0 + 1 < dataLen - 1)
 				{
 					/* Look ahead one char */
-					int two = srcStream[offset + k0 + 1];
-					int twoEnc = getEncodable((char) two, mode);
+					int next = srcStream[offset + k0 + 1];
+					int nextEncodable = getEncodable((char) next, mode);
 					// When the next character also does not fit the current table, latching serves
 					// both characters, so the shift is skipped.
-					if ((twoEnc & mode) == 0)
+					if ((nextEncodable & mode) == 0)
 					{ /* also gets in the way */
 						hard = false;
 					}
@@ -288,9 +288,9 @@ namespace TextCompaction
 				index = 3;
 			}
 
-			for (int i = 0; i < vp[index].Length; i++)
+			for (int i = 0; i < subTables[index].Length; i++)
 			{
-				if (vp[index][i] == code)
+				if (subTables[index][i] == code)
 				{
 					return i;
 				}
@@ -441,9 +441,9 @@ namespace TextCompaction
 
 			// Starts at index 10 because indexes 0 to 9 are the digits, which were already checked
 			// above.
-			for (int i = 10; i < vp[2].Length; i++)
+			for (int i = 10; i < subTables[2].Length; i++)
 			{
-				if (code == vp[2][i])
+				if (code == subTables[2][i])
 				{
 					return true;
 				}
@@ -455,9 +455,9 @@ namespace TextCompaction
 		// Given a character, retrieve its respective Numeric table code value
 		private static int getMixedCode(char code)
 		{
-			for (int i = 0; i < vp[2].Length; i++)
+			for (int i = 0; i < subTables[2].Length; i++)
 			{
-				if (code == vp[2][i])
+				if (code == subTables[2][i])
 				{
 					return i;
 				}
@@ -469,9 +469,9 @@ namespace TextCompaction
 		// Utility to determine whether a given character is within the Punctuation sub-table
 		private static bool isPunct(char code)
 		{
-			for (int i = 0; i < vp[3].Length; i++)
+			for (int i = 0; i < subTables[3].Length; i++)
 			{
-				if (code == vp[3][i])
+				if (code == subTables[3][i])
 				{
 					return true;
 				}
@@ -483,9 +483,9 @@ namespace TextCompaction
 		 // Given a character, retrieve its respective Punctuation table code value
 		private static int getPunctCode(char code) {
 
-			for (int i = 0; i < vp[3].Length; i++) {
+			for (int i = 0; i < subTables[3].Length; i++) {
 
-				if (code == vp[3][i]) {
+				if (code == subTables[3][i]) {
 
 					return i;
 				}

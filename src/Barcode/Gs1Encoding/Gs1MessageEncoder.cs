@@ -208,11 +208,11 @@ namespace Barcode.Gs1Encoding
 			return true;
 		}
 
-		public void assignDataMessage(string data, string sData, string ccData)
+		public void assignDataMessage(string data, string supplementaryData, string compositeData)
 		{
 			rawMessage = data;
-			rawSupplementaryMessage = sData;
-			compositeMessage = ccData;
+			rawSupplementaryMessage = supplementaryData;
+			compositeMessage = compositeData;
 			if (features.isFNC1In1stPos())
 			{
 				BuildGs1ValueSequence();
@@ -229,16 +229,16 @@ namespace Barcode.Gs1Encoding
 		/// </summary>
 		private void BuildValueSequence()
 		{
-			int[] values = new int[8000];
+			int[] values = new int[MAX_CHAR_NUM];
 			int count = 0;
 			int length = rawMessage.Length;
 			for (int i = 0; i < length; i++)
 			{
 				char ch = rawMessage[i];
 				int consumed = 0;
-				int[] ctrlItem = new int[11];
+				int[] ctrlItem = new int[CtrlItemBufferSize];
 				ctrlItem[0] = 0;
-				if (features.IsTilde() && ch == '~')
+				if (features.IsTilde() && ch == TildeChar)
 				{
 					consumed = ParseTildeSequence(ctrlItem, i, length);
 				}
@@ -259,7 +259,7 @@ namespace Barcode.Gs1Encoding
 					}
 					// Only byte/word and Shift-JIS escapes put a value into the sequence; ECI, AI
 					// and reader/macro escapes are recorded just in the control manager.
-					if (ctrlItem[1] == 2752768 || ctrlItem[1] == 2754560)
+					if (ctrlItem[1] == ENCODE_TILDE_VALUE || ctrlItem[1] == ENCODE_SJIS_VALUE)
 					{
 						values[count++] = ctrlItem[2];
 					}
@@ -276,15 +276,15 @@ namespace Barcode.Gs1Encoding
 				// anything else.
 				if (rawSupplementaryMessage.Length == 2)
 				{
-					values[count++] = 2752513;
+					values[count++] = ENCODE_SUPPLEMENTARY_MSG_2;
 				}
 				else if (rawSupplementaryMessage.Length == 5)
 				{
-					values[count++] = 2752514;
+					values[count++] = ENCODE_SUPPLEMENTARY_MSG_5;
 				}
 				else
 				{
-					values[count++] = 2752527;
+					values[count++] = ENCODE_SUPPLEMENTARY_MSG_N;
 				}
 				for (int j = 0; j < rawSupplementaryMessage.Length; j++)
 				{
@@ -301,16 +301,16 @@ namespace Barcode.Gs1Encoding
 		/// </summary>
 		private void BuildGs1ValueSequence()
 		{
-			int[] values = new int[8000];
+			int[] values = new int[MAX_CHAR_NUM];
 			int count = 0;
 			int length = rawMessage.Length;
 			for (int i = 0; i < length; i++)
 			{
 				char ch = rawMessage[i];
 				int consumed = 0;
-				int[] ctrlItem = new int[11];
+				int[] ctrlItem = new int[CtrlItemBufferSize];
 				ctrlItem[0] = 0;
-				if (features.IsTilde() && ch == '~')
+				if (features.IsTilde() && ch == TildeChar)
 				{
 					consumed = ParseTildeSequence(ctrlItem, i, length);
 				}
@@ -325,11 +325,11 @@ namespace Barcode.Gs1Encoding
 					{
 						ctrlFuncMgr.addCtrlItem(ctrlItem[1], ctrlItem[2], count);
 					}
-					if (ctrlItem[1] == 2752768 || ctrlItem[1] == 2754560)
+					if (ctrlItem[1] == ENCODE_TILDE_VALUE || ctrlItem[1] == ENCODE_SJIS_VALUE)
 					{
 						values[count++] = ctrlItem[2];
 					}
-					if (ctrlItem[1] >= 1704194 && ctrlItem[1] <= 1704199)
+					if (ctrlItem[1] >= ENCODE_GS1_AI_2 && ctrlItem[1] <= ENCODE_GS1_AI_7)
 					{
 						// An AI marker at the start of the sequence is shifted by 16 into the
 						// matching _1ST code, e.g. ENCODE_GS1_AI_2 1704194 becomes 1704210.
@@ -354,26 +354,26 @@ namespace Barcode.Gs1Encoding
 						aiLength++;
 					}
 					// Lengths outside 2 to 7 fall back to the 2-digit AI marker.
-					int aiCode = 1704194;
+					int aiCode = ENCODE_GS1_AI_2;
 					switch (aiLength)
 					{
 					case 2:
-						aiCode = 1704194;
+						aiCode = ENCODE_GS1_AI_2;
 						break;
 					case 3:
-						aiCode = 1704195;
+						aiCode = ENCODE_GS1_AI_3;
 						break;
 					case 4:
-						aiCode = 1704196;
+						aiCode = ENCODE_GS1_AI_4;
 						break;
 					case 5:
-						aiCode = 1704197;
+						aiCode = ENCODE_GS1_AI_5;
 						break;
 					case 6:
-						aiCode = 1704198;
+						aiCode = ENCODE_GS1_AI_6;
 						break;
 					case 7:
-						aiCode = 1704199;
+						aiCode = ENCODE_GS1_AI_7;
 						break;
 					}
 					ctrlFuncMgr.addCtrlItem(aiCode, 0, count);
@@ -418,7 +418,7 @@ namespace Barcode.Gs1Encoding
 					int[] byteItem = new int[3]
 					{
 						2,
-						2752768,
+						ENCODE_TILDE_VALUE,
 						value
 					};
 					Array.Copy(byteItem, 0, result, 0, byteItem.Length);
@@ -434,7 +434,7 @@ namespace Barcode.Gs1Encoding
 						int[] wordItem = new int[3]
 						{
 							2,
-							2752768,
+							ENCODE_TILDE_VALUE,
 							value
 						};
 						Array.Copy(wordItem, 0, result, 0, wordItem.Length);
@@ -449,7 +449,7 @@ namespace Barcode.Gs1Encoding
 						int[] sjisItem = new int[3]
 						{
 							2,
-							2754560,
+							ENCODE_SJIS_VALUE,
 							value
 						};
 						Array.Copy(sjisItem, 0, result, 0, sjisItem.Length);
@@ -462,7 +462,7 @@ namespace Barcode.Gs1Encoding
 					int[] eciItem = new int[3]
 					{
 						2,
-						2753024,
+						ENCODE_ECI_VALUE,
 						value
 					};
 					Array.Copy(eciItem, 0, result, 0, eciItem.Length);
@@ -473,26 +473,26 @@ namespace Barcode.Gs1Encoding
 			// digit.
 			if (pos < length - 3 && IsAiEscape(pos + 1, 3))
 			{
-				int aiCode = 1704194;
-				switch ((int)(rawMessage[pos + 3] - 48))
+				int aiCode = ENCODE_GS1_AI_2;
+				switch (rawMessage[pos + 3] - 48)
 				{
 				case 2:
-					aiCode = 1704194;
+					aiCode = ENCODE_GS1_AI_2;
 					break;
 				case 3:
-					aiCode = 1704195;
+					aiCode = ENCODE_GS1_AI_3;
 					break;
 				case 4:
-					aiCode = 1704196;
+					aiCode = ENCODE_GS1_AI_4;
 					break;
 				case 5:
-					aiCode = 1704197;
+					aiCode = ENCODE_GS1_AI_5;
 					break;
 				case 6:
-					aiCode = 1704198;
+					aiCode = ENCODE_GS1_AI_6;
 					break;
 				case 7:
-					aiCode = 1704199;
+					aiCode = ENCODE_GS1_AI_7;
 					break;
 				}
 				int[] aiItem = new int[2]
@@ -511,7 +511,7 @@ namespace Barcode.Gs1Encoding
 					int[] readerProgItem = new int[2]
 					{
 						1,
-						2760704
+						ENCODE_READER_PROG_VALUE
 					};
 					Array.Copy(readerProgItem, 0, result, 0, readerProgItem.Length);
 					return 2;
@@ -521,7 +521,7 @@ namespace Barcode.Gs1Encoding
 					int[] macro5Item = new int[2]
 					{
 						1,
-						2760705
+						ENCODE_MACRO_5_VALUE
 					};
 					Array.Copy(macro5Item, 0, result, 0, macro5Item.Length);
 					return 2;
@@ -531,7 +531,7 @@ namespace Barcode.Gs1Encoding
 					int[] macro6Item = new int[2]
 					{
 						1,
-						2760706
+						ENCODE_MACRO_6_VALUE
 					};
 					Array.Copy(macro6Item, 0, result, 0, macro6Item.Length);
 					return 2;
@@ -550,7 +550,7 @@ namespace Barcode.Gs1Encoding
 			int count = 0;
 			for (int i = 0; i < srcValSeq.Length; i++)
 			{
-				if (srcValSeq[i] < 2752512)
+				if (srcValSeq[i] < ENCODE_FUNCTION_VALUE_BASE)
 				{
 					filtered[count++] = srcValSeq[i];
 				}
@@ -569,7 +569,7 @@ namespace Barcode.Gs1Encoding
 			int count = 0;
 			for (int i = 0; i < srcValSeq.Length; i++)
 			{
-				if (srcValSeq[i] < 2752512 || srcValSeq[i] == validFuncCode)
+				if (srcValSeq[i] < ENCODE_FUNCTION_VALUE_BASE || srcValSeq[i] == validFuncCode)
 				{
 					filtered[count++] = srcValSeq[i];
 				}
@@ -707,9 +707,9 @@ namespace Barcode.Gs1Encoding
 			}
 		}
 
-		public int[] getValidMsgValSeq(bool isPrime)
+		public int[] getValidMsgValSeq(bool isPrimary)
 		{
-			if (!isPrime)
+			if (!isPrimary)
 			{
 				return supplementaryValues;
 			}
@@ -726,16 +726,16 @@ namespace Barcode.Gs1Encoding
 			return values;
 		}
 
-		public string getValidMsgString(bool isPrime)
+		public string getValidMsgString(bool isPrimary)
 		{
-			int[] validMsgValSeq = getValidMsgValSeq(isPrime);
+			int[] validMsgValSeq = getValidMsgValSeq(isPrimary);
 			string text = "";
 			if (validMsgValSeq != null)
 			{
 				for (int i = 0; i < validMsgValSeq.Length; i++)
 				{
 					// Only the low 7 bits are kept, so bytes above 127 turn into ASCII characters.
-					text += (char)((uint)validMsgValSeq[i] & 0x7Fu);
+					text += (char)(validMsgValSeq[i] & 0x7F);
 				}
 			}
 			return text;
