@@ -46,9 +46,7 @@ namespace Arithmetic
 
             // An empty string, or one with characters outside 0-9/A-F/a-f, leaves the value at
             // zero instead of throwing.
-            var len = str.Length;
-
-            if (len == 0)
+            if (str.Length == 0)
             {
                 return;
             }
@@ -75,9 +73,7 @@ namespace Arithmetic
 
             Clear();
 
-            var len = str.Length;
-
-            if (len == 0)
+            if (str.Length == 0)
             {
                 return;
             }
@@ -118,53 +114,53 @@ namespace Arithmetic
             words[WordCount - 2] = (val >> 16) & 0xFFFF;
         }
 
-        private void Parse(string g, int h)
+        private void Parse(string text, int type)
         {
             // Upper-casing first means HexValue only ever sees '0'-'9' and 'A'-'F' here.
-            g = g.ToUpper();
+            text = text.ToUpper();
 
-            if (h == TypeDecimal)
+            if (type == TypeDecimal)
             {
                 // Decimal
-                BigNumber carry = new BigNumber();
-                BigNumber temp = new BigNumber();
+                BigNumber result = new BigNumber();
+                BigNumber ten = new BigNumber();
 
-                temp.words[WordCount - 1] = 10;
+                ten.words[WordCount - 1] = 10;
 
-                for (var i = 0; i < g.Length; i++)
+                for (var i = 0; i < text.Length; i++)
                 {
                     // Horner's rule: value = value * 10 + digit. Example "42": 0*10 + 4 = 4, then
                     // 4*10 + 2 = 42.
-                    carry = mul(carry, temp);
-                    carry = add(carry, new BigNumber(g[i] - '0'));
+                    result = mul(result, ten);
+                    result = add(result, new BigNumber(text[i] - '0'));
                 }
 
                 for (var i = 0; i < WordCount; i++)
                 {
-                    words[i] = carry.words[i];
+                    words[i] = result.words[i];
                 }
             }
-            else if (h == TypeHex)
+            else if (type == TypeHex)
             {
                 // Hex
-                var s = WordCount - 1;
+                var limb = WordCount - 1;
 
-                for (var i = 0; i < g.Length; i++)
+                for (var i = 0; i < text.Length; i++)
                 {
                     // Reads from the rightmost character, four hex digits per 16-bit limb, and
                     // fills limbs from least significant upward.
-                    var dig = HexValue(g[g.Length - i - 1]);
-                    words[s] += dig << (i%4)*4;
+                    var digit = HexValue(text[text.Length - i - 1]);
+                    words[limb] += digit << (i%4)*4;
 
                     if (i%4 == 3)
                     {
                         // Digits beyond 32 (eight limbs) are ignored, so longer input keeps only
                         // its low 128 bits.
-                        if (s == 0)
+                        if (limb == 0)
                         {
                             return;
                         }
-                        s--;
+                        limb--;
                     }
                 }
             }
@@ -245,18 +241,18 @@ namespace Arithmetic
         public static BigNumber add(BigNumber num1, BigNumber num2)
         {
             var sum = new BigNumber();
-            long up_var = 0;
+            long carry = 0;
             long c = 0;
             // Ripple carry from the least significant limb. The carry out of limb 0 is dropped, so
             // sums wrap modulo 2^128.
             for (var i = WordCount - 1; i > 0; i--)
             {
-                c = num1.words[i] + num2.words[i] + up_var;
+                c = num1.words[i] + num2.words[i] + carry;
                 sum.words[i] = c & 0xFFFF;
-                up_var = (c >> 16) & 0xFFFF;
+                carry = (c >> 16) & 0xFFFF;
             }
 
-            c = num1.words[0] + num2.words[0] + up_var;
+            c = num1.words[0] + num2.words[0] + carry;
             sum.words[0] = c & 0xFFFF;
 
             return sum;
@@ -273,19 +269,19 @@ namespace Arithmetic
         public static BigNumber sub(BigNumber num1, BigNumber num2)
         {
             var sub = new BigNumber();
-            long down_var = 0;
+            long borrow = 0;
             long c;
             for (var i = WordCount - 1; i > 0; i--)
             {
-                c = num1.words[i] - num2.words[i] - down_var;
+                c = num1.words[i] - num2.words[i] - borrow;
 
                 // Borrow: a negative limb difference gets 0x10000 added and carries 1 into the
                 // next limb.
                 sub.words[i] = c >= 0 ? c : c + 65536; // 0x10000
-                down_var = c >= 0 ? 0 : 1;
+                borrow = c >= 0 ? 0 : 1;
             }
 
-            c = num1.words[0] - num2.words[0] - down_var;
+            c = num1.words[0] - num2.words[0] - borrow;
             sub.words[0] = c >= 0 ? c : c + 65536; // 0x10000
 
             return sub;

@@ -9,10 +9,10 @@ namespace Numeric13Coding {
         private static int guardSpaceWidth = 1;
         private static int guardBarWidth = 1;
         /// <summary>
-        /// Each guard is one bar module followed by one space module.
+        /// Each guard is one space module followed by one bar module.
         /// </summary>
-        private static int[] leftGuardPattern = {guardBarWidth, guardSpaceWidth};
-        private static int[] rightGuardPattern = {guardBarWidth, guardSpaceWidth};
+        private static int[] leftGuardPattern = {guardSpaceWidth, guardBarWidth};
+        private static int[] rightGuardPattern = {guardSpaceWidth, guardBarWidth};
         private bool compositeSymbolFlag;
 
         public Numeric13Symbol() {
@@ -74,12 +74,12 @@ namespace Numeric13Coding {
         }
 
         public override global::BearerBars.BarElement[][] encodeCodewordsToBarMatrix(int[] codewordSeq) {
-            global::BearerBars.BarElement[] genBarcodeMatrix = translate(codewordSeq);
-            if (genBarcodeMatrix == null) {
+            global::BearerBars.BarElement[] row = translate(codewordSeq);
+            if (row == null) {
                 return null;
             }
             global::BearerBars.BarElement[][] res = new global::BearerBars.BarElement[1][];
-            res[0] = genBarcodeMatrix;
+            res[0] = row;
             return res;
         }
 
@@ -87,7 +87,7 @@ namespace Numeric13Coding {
             return 46;
         }
 
-        private int mergeElements(global::BearerBars.BarElement[] MergedModuleStructure, int mergeIndex, int[] codeword, bool isGreenBar) {
+        private int mergeElements(global::BearerBars.BarElement[] MergedModuleStructure, int mergeIndex, int[] codeword, bool isLast) {
             int currMergeIndex = mergeIndex;
             for (int i = 0; i < codeword.Length; i++) {
                 // Element type alternates by index: even indices get type 1 and odd indices type

@@ -10,21 +10,21 @@ namespace Numeric13Coding
 	/// </summary>
 	class RssElementWidths
 	{
-		private static  int CODEWORD_COUNT = 42;
+		private static  int ELEMENT_COUNT = 42;
 		private static  int COLUMN_WIDTH = 14;
-		private static  int COMPRESSION_MODULES = 7;
+		private static  int ELEMENTS_PER_SET = 7;
 		private static  int MESSAGE_CHAR_COUNT = 14;
 
-		private static  int[] VAL = new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30, 31, 32, 33, 34, 35, 36, 37, 38, 39, 40, 41, 42, 43, 45, 52, 57, 63, 64, 65, 66, 73, 74, 75, 76, 77, 78, 79, 82, 126, 127, 128, 129, 130, 132, 141, 142, 143, 144, 145, 146, 210, 211, 212, 213, 214, 215, 216, 217, 220, 316, 317, 318, 319, 320, 322, 323, 326, 337 };
+		private static  int[] CHECK_VALUES = new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30, 31, 32, 33, 34, 35, 36, 37, 38, 39, 40, 41, 42, 43, 45, 52, 57, 63, 64, 65, 66, 73, 74, 75, 76, 77, 78, 79, 82, 126, 127, 128, 129, 130, 132, 141, 142, 143, 144, 145, 146, 210, 211, 212, 213, 214, 215, 216, 217, 220, 316, 317, 318, 319, 320, 322, 323, 326, 337 };
 
-        private static  int BEAN = 0;
+        private static  int MINIMUM_VALUE = 0;
 		private static  int MAXIMUM_VALUE = 1;
-		private static  int WEIGHT_PRO_COLUMN = 2;
-		private static  int WEIGHT_PRO_ROW = 3;
-		private static  int FINDER_PATTERN_VALUE = 4;
-		private static  int GROUP_PRO_ROW = 5;
-		private static  int GROUP_PRO_COLUMN = 6;
-		private static  int RIGHT_CHAR_COUNT = 7;
+		private static  int ODD_MODULES = 2;
+		private static  int EVEN_MODULES = 3;
+		private static  int ODD_WIDEST = 4;
+		private static  int EVEN_WIDEST = 5;
+		private static  int ODD_COMBINATIONS = 6;
+		private static  int EVEN_COMBINATIONS = 7;
 
         /// <summary>
         /// Each row covers an inclusive value range, [min, max], and gives the width-calculation
@@ -43,9 +43,9 @@ namespace Numeric13Coding
 
 		private static int SEGMENT_UNIT = 2;
 
-		private static string SEGMENT_UNIT_VALUE = "2013571";
+		private static string VALUES_PER_CHARACTER = "2013571";
 
-		private static string COMPRESSION_VALUE = "2015133531096";
+		private static string LINKAGE_OFFSET = "2015133531096";
 
 		/// <summary>
 		/// The codewords must be decimal digit characters, because they are parsed as one big
@@ -74,14 +74,14 @@ namespace Numeric13Coding
 			// For composite symbols a fixed offset is added before the value is split.
 			if (isComposit)
 			{
-				value = BigNumber2.add(value, new BigNumber2(COMPRESSION_VALUE));
+				value = BigNumber2.add(value, new BigNumber2(LINKAGE_OFFSET));
 			}
 
 			// The value is split into the quotient and remainder of 2013571. The quotient has to
 			// fit the SR ranges, with 2013570 as the highest; otherwise getMatchIndex returns -1
 			// and the SR lookup throws.
-			BigNumber2 quotient = BigNumber2.div(value, new BigNumber2(SEGMENT_UNIT_VALUE));
-			BigNumber2 remainder = BigNumber2.mod(value, new BigNumber2(SEGMENT_UNIT_VALUE));
+			BigNumber2 quotient = BigNumber2.div(value, new BigNumber2(VALUES_PER_CHARACTER));
+			BigNumber2 remainder = BigNumber2.mod(value, new BigNumber2(VALUES_PER_CHARACTER));
 
             long[] values = new long[SEGMENT_UNIT];
 			values[0] = quotient.longValue();
@@ -105,22 +105,22 @@ namespace Numeric13Coding
 
 				int index = getMatchIndex(values[i]);
 
-				long temp = (long)SR[index][BEAN];
+				long minimum = SR[index][MINIMUM_VALUE];
 
 				// Within a range, the value minus the range minimum is divided by
-				// RIGHT_CHAR_COUNT, giving the two half-values. For example, 183100 in row 1 gives
+				// EVEN_COMBINATIONS, giving the two half-values. For example, 183100 in row 1 gives
 				// 36, which splits into 0 and 36 when divided by 728.
-				val1 = (values[i] - temp) / SR[index][RIGHT_CHAR_COUNT];
-				val2 = (values[i] - temp) % SR[index][RIGHT_CHAR_COUNT];
+				val1 = (values[i] - minimum) / SR[index][EVEN_COMBINATIONS];
+				val2 = (values[i] - minimum) % SR[index][EVEN_COMBINATIONS];
 
 				int[] rssWidths1;
 				int[] rssWidths2;
 
-				rssWidths1 = RSSExpandedCalculations.getRSSwidths((int)val1, (int)SR[index][WEIGHT_PRO_COLUMN], COMPRESSION_MODULES, (int)SR[index][FINDER_PATTERN_VALUE], true);
-                rssWidths2 = RSSExpandedCalculations.getRSSwidths((int)val2, (int)SR[index][WEIGHT_PRO_ROW], COMPRESSION_MODULES, (int)SR[index][GROUP_PRO_ROW], false);
+				rssWidths1 = RSSExpandedCalculations.getRSSwidths((int)val1, (int)SR[index][ODD_MODULES], ELEMENTS_PER_SET, (int)SR[index][ODD_WIDEST], true);
+                rssWidths2 = RSSExpandedCalculations.getRSSwidths((int)val2, (int)SR[index][EVEN_MODULES], ELEMENTS_PER_SET, (int)SR[index][EVEN_WIDEST], false);
 	
 				// The two width sets are interleaved to form 14 widths, 7 of each.
-				for (int j = 0; j < COMPRESSION_MODULES; j++)
+				for (int j = 0; j < ELEMENTS_PER_SET; j++)
 				{
 					modules[i][(j * 2)] = rssWidths1[j];
 					modules[i][(j * 2) + 1] = rssWidths2[j];
@@ -134,7 +134,7 @@ namespace Numeric13Coding
 		{
 			for (int i = 0; i < SR.Length; i++)
 			{
-				if (value <= (long) SR[i][MAXIMUM_VALUE])
+				if (value <= SR[i][MAXIMUM_VALUE])
 				{
 					return i;
 				}
@@ -145,7 +145,7 @@ namespace Numeric13Coding
 
 		/// <summary>
 		/// Weighted sum mod 89 over all 28 widths, with the weights running 1, 3, 9, ... mod 89.
-		/// The result is 0 to 88, which indexes the 89-entry VAL table.
+		/// The result is 0 to 88, which indexes the 89-entry CHECK_VALUES table.
 		/// </summary>
 		private static int getChecksumValue(int[][] modules)
 		{
@@ -167,7 +167,7 @@ namespace Numeric13Coding
 
 		private static int[] appendChecksum(int[][] modules, int checksum)
 		{
-			int[] symbolCharacter = new int[CODEWORD_COUNT];
+			int[] symbolCharacter = new int[ELEMENT_COUNT];
             int w = 0;
             
             for (int j = 0; j < COLUMN_WIDTH; j++)
@@ -193,10 +193,10 @@ namespace Numeric13Coding
 
 		private static int[] getChecksumModules(int checksum)
 		{
-			int row = VAL[checksum];
+			int checkValue = CHECK_VALUES[checksum];
 			// The table value is split in base 21 into two 6-element width sets.
-			int evenVal = row / 21;
-			int oddVal = row % 21;
+			int evenVal = checkValue / 21;
+			int oddVal = checkValue % 21;
 
 			int[] evenSeqVal = RSSExpandedCalculations.getRSSwidths(evenVal, 8, 6, 3, true);
 			int[] oddSeqVal = RSSExpandedCalculations.getRSSwidths(oddVal, 8, 6, 3, true);

@@ -13,7 +13,7 @@ namespace Numeric13Coding
 	{
 		private static int COLUMNS_COUNT = 17;
 		private static int LEFT_COLUMNS_COUNT = 15;
-		private static int NUM_ROWS = 49;
+		private static int PAIR_MODULES = 49;
 		private static int SEGMENT_TYPE_FIRST = 1;
 		/// <summary>
 		/// Both segment-type constants are 1, so firstSeqType and lastSeqType are identical.
@@ -23,8 +23,8 @@ namespace Numeric13Coding
 		private static int[] firstSeqType = new int[] { SEGMENT_TYPE_LAST, SEGMENT_TYPE_FIRST };
 		private static int[] lastSeqType = new int[] { SEGMENT_TYPE_LAST, SEGMENT_TYPE_FIRST };
 
-		private static int BAR_LIGHT = 1;
-		private static int BAR_DARK = 0;
+		private static int BAR_DARK = 1;
+		private static int BAR_LIGHT = 0;
 		private static int LINKED_SEGMENT = 2;
 
 		private int defSegmentWidth;
@@ -54,8 +54,7 @@ namespace Numeric13Coding
 		/// </summary>
 		public override int[] validate(int[] srcValSeq)
 		{
-            srcValSeq = Gs1MessageEncoder.filterFunctionCharacter(srcValSeq);
-			return srcValSeq;
+			return Gs1MessageEncoder.filterFunctionCharacter(srcValSeq);
 		}
        
         public override int[] convertCodeword(Gs1MessageEncoder userInput)
@@ -104,13 +103,13 @@ namespace Numeric13Coding
 
             // Each segment takes 4 rows apart from the last one, which has no separators after it:
             // 3 segments give 9 rows.
-            int width = segmentsCount * 4 - 3;
+            int rowCount = segmentsCount * 4 - 3;
             // At width 2 this is 1 * 49 + 4 = 53 columns.
-            int displayColumns = defSegmentWidth / 2 * NUM_ROWS + 4;
+            int displayColumns = defSegmentWidth / 2 * PAIR_MODULES + 4;
             int columnWidth = getColumnWidth(defSegmentWidth);
 
-            BarElement[][] msgBarElements = new BarElement[width][];
-            int[][] bits = new int[width][];
+            BarElement[][] msgBarElements = new BarElement[rowCount][];
+            int[][] bits = new int[rowCount][];
 
             for (int i = 0; i < msgBarElements.Length; i++)
             {
@@ -129,13 +128,13 @@ namespace Numeric13Coding
             for (int i = 0; i < segmentsCount; i++)
             {
                 bool needsReverse = false;
-                bool complete = false;
+                bool extraGuard = false;
 
                 // Segments are drawn in alternate directions only when the segment width is a
                 // multiple of 4; otherwise every segment runs left to right.
                 if (defSegmentWidth % 4 == 0)
                 {
-                    needsReverse = (i % 2 == 0) ? false : true;
+                    needsReverse = i % 2 != 0;
                 }
                 // A final incomplete segment of an odd count of pairs that would run backwards
                 // runs forward instead and starts with an extra guard pattern, which moves x on by one.
@@ -144,19 +143,19 @@ namespace Numeric13Coding
                     if (isIncomplete && needsReverse && (codewordSeq.Length + 2) % defSegmentWidth / 2 % 2 == 1)
                     {
                         needsReverse = false;
-                        complete = true;
+                        extraGuard = true;
                     }
                 }
 
-                bits[i * 4][0] = (i % 2 == 0) ? BAR_DARK : BAR_LIGHT;
-                bits[i * 4][1] = (i % 2 == 0) ? BAR_LIGHT : BAR_DARK;
+                bits[i * 4][0] = (i % 2 == 0) ? BAR_LIGHT : BAR_DARK;
+                bits[i * 4][1] = (i % 2 == 0) ? BAR_DARK : BAR_LIGHT;
 
                 int x = 2;
-                if (complete)
+                if (extraGuard)
                 {
-                    bits[i * 4][0] = BAR_DARK;
-                    bits[i * 4][1] = BAR_DARK;
-                    bits[i * 4][2] = BAR_LIGHT;
+                    bits[i * 4][0] = BAR_LIGHT;
+                    bits[i * 4][1] = BAR_LIGHT;
+                    bits[i * 4][2] = BAR_DARK;
                     x++;
                 }
 
@@ -181,45 +180,45 @@ namespace Numeric13Coding
                             {
                                 index = x++;
                             }
-                            // Elements even-indexed in the whole symbol come out dark (0) and
-                            // odd-indexed ones light (1). The neighbouring separator rows get the
+                            // Elements even-indexed in the whole symbol come out light (0) and
+                            // odd-indexed ones dark (1). The neighbouring separator rows get the
                             // inverse, except below the last segment and above the first.
                             bits[i * 4][index] = k % 2;
                             if (i != segmentsCount - 1)
                             {
-                                bits[i * 4 + 1][index] = bits[i * 4][index] == BAR_DARK ? BAR_LIGHT : BAR_DARK;
+                                bits[i * 4 + 1][index] = bits[i * 4][index] == BAR_LIGHT ? BAR_DARK : BAR_LIGHT;
                             }
                             if (i != 0)
                             {
-                                bits[i * 4 - 1][index] = bits[i * 4][index] == BAR_DARK ? BAR_LIGHT : BAR_DARK;
+                                bits[i * 4 - 1][index] = bits[i * 4][index] == BAR_LIGHT ? BAR_DARK : BAR_LIGHT;
                             }
                             // At element positions 8, 10 and 32 of each 42-element block, the
                             // separator is inverted against its neighbour instead of against the
                             // bar.
                             if (k % 42 == 8 || k % 42 == 10 || k % 42 == 32)
                             {
-                                int index2 = (!needsReverse) ? index - 1 : index + 1;
+                                int neighbourIndex = (!needsReverse) ? index - 1 : index + 1;
 
                                 if (i != segmentsCount - 1)
                                 {
-                                    bits[i * 4 + 1][index] = bits[i * 4 + 1][index2] == BAR_DARK ? BAR_LIGHT : BAR_DARK;
+                                    bits[i * 4 + 1][index] = bits[i * 4 + 1][neighbourIndex] == BAR_LIGHT ? BAR_DARK : BAR_LIGHT;
                                 }
                                 if (i != 0)
                                 {
-                                    bits[i * 4 - 1][index] = bits[i * 4 - 1][index2] == BAR_DARK ? BAR_LIGHT : BAR_DARK;
+                                    bits[i * 4 - 1][index] = bits[i * 4 - 1][neighbourIndex] == BAR_LIGHT ? BAR_DARK : BAR_LIGHT;
                                 }
                             }
                         }
                     }
                 }
 
-                if (complete)
+                if (extraGuard)
                 {
                     // The separator keeps its first four columns after the extra one light.
-                    bits[i * 4 - 1][4] = BAR_DARK;
+                    bits[i * 4 - 1][4] = BAR_LIGHT;
                 }
-                bits[i * 4][x++] = (bits[i * 4][x - 2] == BAR_LIGHT) ? BAR_DARK : BAR_LIGHT;
-                bits[i * 4][x] = (bits[i * 4][x - 2] == BAR_LIGHT) ? BAR_LIGHT : BAR_DARK;
+                bits[i * 4][x++] = (bits[i * 4][x - 2] == BAR_DARK) ? BAR_LIGHT : BAR_DARK;
+                bits[i * 4][x] = (bits[i * 4][x - 2] == BAR_DARK) ? BAR_DARK : BAR_LIGHT;
 
                 // The unused columns of the last segment are marked LINKED_SEGMENT; the separator
                 // pass below looks for that marker in the next row.
@@ -241,13 +240,13 @@ namespace Numeric13Coding
                 {
                     if (i < 4 || i >= displayColumns - 4)
                     {
-                        bits[j * 4 + 1][i] = BAR_DARK;
-                        bits[j * 4 + 2][i] = BAR_DARK;
-                        bits[j * 4 + 3][i] = BAR_DARK;
+                        bits[j * 4 + 1][i] = BAR_LIGHT;
+                        bits[j * 4 + 2][i] = BAR_LIGHT;
+                        bits[j * 4 + 3][i] = BAR_LIGHT;
                     }
                     else
                     {
-                        bits[j * 4 + 2][i] = (i % 2 == 0) ? BAR_DARK : BAR_LIGHT;
+                        bits[j * 4 + 2][i] = (i % 2 == 0) ? BAR_LIGHT : BAR_DARK;
                         if (bits[j * 4 + 4][i] == LINKED_SEGMENT)
                         {
                             // Writes to i-k with k up to 4, so that the last four columns of the
@@ -255,7 +254,7 @@ namespace Numeric13Coding
                             // runs when i is 4 or more.
                             for (int k = 0; k <= 4; k++)
                             {
-                                bits[j * 4 + 3][i - k] = BAR_DARK;
+                                bits[j * 4 + 3][i - k] = BAR_LIGHT;
                             }
                         }
                     }
@@ -267,7 +266,7 @@ namespace Numeric13Coding
             }
 
             return msgBarElements;
-        } // ende translate2D
+        }
 
 		public override BarElement[][] encodeCodewordsToBarMatrix(int[] codewordSeq)
 		{
@@ -276,16 +275,15 @@ namespace Numeric13Coding
 
 		private int getColumnWidth(int segmentWidth)
 		{
-			int divpart = segmentWidth / 2;
 			// At width 2 this is 16 + 5 + 4 = 25, so each segment takes 21 elements.
-			return segmentWidth * 8 + divpart * 5 + 2 + 2;
+			return segmentWidth * 8 + segmentWidth / 2 * 5 + 2 + 2;
 		}
 
 		/// <summary>
 		/// A source value of 1 becomes element type 0 (drawn dark) and anything else becomes type 1
-		/// (drawn light), so LINKED_SEGMENT renders like BAR_DARK. Returns the next free position.
+		/// (drawn light), so LINKED_SEGMENT renders like BAR_LIGHT. Returns the next free position.
 		/// </summary>
-		private int insertPattern(BarElement[] toBits, int position, int[] fromBits, bool rowHeightMultiple)
+		private int insertPattern(BarElement[] toBits, int position, int[] fromBits, bool separatorRow)
 		{
 			int index = position;
 			for (int i = 0; i < fromBits.Length; i++)
@@ -300,7 +298,7 @@ namespace Numeric13Coding
 				}
 
 				toBits[index].setModuleWidth(1f);
-				if (rowHeightMultiple)
+				if (separatorRow)
 				{
 					toBits[index].setModuleHeight(1f);
 				}

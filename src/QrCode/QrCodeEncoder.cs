@@ -189,7 +189,7 @@ namespace QrCode
 				if (i < chars.Count)
 				{
 					int eci = -2 - chars[i];
-					if (micro || eci > 999999)
+					if (micro || eci > BarcodeConstants.ECI_MAX_VALUE)
 					{
 						return null;
 					}
@@ -252,53 +252,53 @@ namespace QrCode
 			for (int i = 0, j; i < n; i = j)
 			{
 				int m = modes[i];
-				List<int> e = new List<int>();
+				List<int> values = new List<int>();
 				for (j = i; j < n && modes[j] == m; j++)
 				{
 					int ch = part[j];
 					if (m == 0)
 					{
-						e.Add(ch - '0');
+						values.Add(ch - '0');
 					}
 					else if (m == 1)
 					{
 						if (ch == FNC1 || ch == '%' && writer.fnc1Mode != BarcodeConstants.FNC1_NONE)
 						{
-							e.Add(38);
+							values.Add(38);
 						}
 						if (ch != FNC1)
 						{
-							e.Add(ALNUM.IndexOf((char)ch));
+							values.Add(ALNUM.IndexOf((char)ch));
 						}
 					}
 					else if (m == 2)
 					{
 						if (ch > 0xFFFF)
 						{
-							e.Add(ch >> 8 & 0xFF);
+							values.Add(ch >> 8 & 0xFF);
 						}
-						e.Add(ch == FNC1 ? 0x1D : ch & 0xFF);
+						values.Add(ch == FNC1 ? 0x1D : ch & 0xFF);
 					}
 					else
 					{
 						int s = (ch & 0xFFFF) - ((ch & 0xFFFF) < 0xE040 ? 0x8140 : 0xC140);
-						e.Add((s >> 8) * 0xC0 + (s & 0xFF));
+						values.Add((s >> 8) * 0xC0 + (s & 0xFF));
 					}
 				}
 				int count = countBits(m, v);
-				if (e.Count >= 1 << count)
+				if (values.Count >= 1 << count)
 				{
 					return false;
 				}
 				put(bits, micro ? m : 1 << m, modeBits(v));
-				put(bits, e.Count, count);
+				put(bits, values.Count, count);
 				int group = m == 0 ? 3 : m == 1 ? 2 : 1;
-				for (int k = 0; k < e.Count; k += group)
+				for (int k = 0; k < values.Count; k += group)
 				{
-					int value = 0, length = Math.Min(group, e.Count - k);
+					int value = 0, length = Math.Min(group, values.Count - k);
 					for (int t = 0; t < length; t++)
 					{
-						value = value * (m == 0 ? 10 : 45) + e[k + t];
+						value = value * (m == 0 ? 10 : 45) + values[k + t];
 					}
 					put(bits, value, m == 0 ? 3 * length + 1 : m == 1 ? 5 * length + 1 : m == 2 ? 8 : 13);
 				}

@@ -19,7 +19,7 @@ namespace QrCode
         /// <summary>
         /// Writes both row and column, mirrored across the diagonal, so the shape is symmetric.
         /// </summary>
-        private static void SetRectangle(int row, int from, int to, int val)
+        private static void SetMirroredLine(int row, int from, int to, int val)
         {
             for (int j = from; j < to; j++)
             {
@@ -37,25 +37,25 @@ namespace QrCode
         /// <summary>
         /// The table index is nVer*4 + mask, so it has to stay below the 32 FORMAT entries.
         /// </summary>
-        private static void AppendTopLeftFormat(int nMask)
+        private static void AppendTopLeftFormat(int formatIndex)
         {
             for (int i = 0; i < 8; i++)
             {
-                m_matrix[i + 1][8] = (FORMAT[nMask] >> i) & 1;
+                m_matrix[i + 1][8] = (FORMAT[formatIndex] >> i) & 1;
             }
 
             for (int i = 8; i < 15; i++)
             {
-                m_matrix[8][15 - i] = (FORMAT[nMask] >> i) & 1;
+                m_matrix[8][15 - i] = (FORMAT[formatIndex] >> i) & 1;
             }
         }
 
-        private static void AppendTopLeftReserved()
+        private static void AppendFinderSeparator()
         {
-            SetRectangle(7, 0, 8, 0);
+            SetMirroredLine(7, 0, 8, 0);
         }
 
-        private static void SetPositionProbePattern()
+        private static void SetTimingPatterns()
         {
             for (int j = 0; j < m_versWidth; j++)
             {
@@ -121,12 +121,12 @@ namespace QrCode
             }
 
             AppendTopLeftFormat(nVer * 4 + maskPattern);
-            AppendTopLeftReserved();
-            SetPositionProbePattern();
+            AppendFinderSeparator();
+            SetTimingPatterns();
 
             AppendFinderCenter(3, 3);
 
-            int byteval = 8;
+            int bitNumber = 8;
             int bytenum = 1;
 
             // Walks two-column strips from the right, alternating between upward and downward each
@@ -142,24 +142,24 @@ namespace QrCode
                     {
                         if (m_matrix[yy][xx] == -1)
                         {
-                            m_matrix[yy][xx] = (bytenum <= nSize) ? bytenum * 10 + byteval : 9;
-                            byteval--;
-                            if (byteval == 0)
+                            m_matrix[yy][xx] = (bytenum <= nSize) ? bytenum * 10 + bitNumber : 9;
+                            bitNumber--;
+                            if (bitNumber == 0)
                             {
-                                byteval = 8;
+                                bitNumber = 8;
                                 // For these version and byte combinations the next byte is only 4
                                 // bits long.
                                 if (nVer == 0 && bytenum == 2)
                                 {
-                                    byteval = 4;
+                                    bitNumber = 4;
                                 }
                                 if (nVer == 3 && bytenum == 10)
                                 {
-                                    byteval = 4;
+                                    bitNumber = 4;
                                 }
                                 if (nVer == 4 && bytenum == 8)
                                 {
-                                    byteval = 4;
+                                    bitNumber = 4;
                                 }
                                 bytenum++;
                             }
